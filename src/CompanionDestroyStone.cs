@@ -1,0 +1,55 @@
+using UnityEngine;
+
+/// <summary>
+/// Same as the ice helper, but only a permanent brick makes it useful.
+/// </summary>
+public class CompanionDestroyStone : CompanionBase 
+{
+    GameBall       m_selectedBall;
+    public override void OnBallTappedWhileSelected(int x,int z)
+    {
+        GameBall ball = GameBoard.Singleton.GetBallOnPos(new Point2(x,z));
+
+        if(!ball.isInteractable)return;
+
+        m_selectedBall = ball;
+
+        StartCompanionSequence(ball.transform.position);
+    }
+
+    protected override void PerformCompanionActionNow()
+    {
+        m_selectedBall.CollectSelf();
+
+        GameBoard.Singleton.OnBallRemovedFromBoardExternal();
+    }
+
+    protected static GameBall.Tpe[] GetInteractableBallTpesStatic()
+    {
+        System.Collections.Generic.List<GameBall.Tpe> colors = new System.Collections.Generic.List<GameBall.Tpe>(10);
+
+        colors.Add(GameBall.Tpe.PermanentBrick);
+
+        return colors.ToArray();
+    }
+
+    public static bool DoesCompanionMakeStillSense(Tpe tpe)
+    {
+        GameBall.Tpe[] colors = GetInteractableBallTpesStatic();
+
+        for(int x=0;x<7;x++)
+        {
+            for(int z=0;z<7;z++)
+            {
+                if(GameBoard.Singleton.OrderedBalls[x,z] == null)continue;
+
+                if(colors.Contains(GameBoard.Singleton.OrderedBalls[x,z].m_tpe))
+                {
+                    return true;
+                }
+            }
+        }
+
+        return false;
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class HUDProgressBarBase : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}
