@@ -1,0 +1,28 @@
+// Stand-in for the Unity engine: UnityEngine.Behaviour, a component that can be enabled.
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public class Behaviour : Component
+    {
+        [SerializeField]
+        internal bool m_Enabled = true;
+
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set
+            {
+                if (m_Enabled == value)
+                    return;
+                m_Enabled = value;
+                Lifecycle.EnabledChanged(this);
+            }
+        }
+
+        public bool isActiveAndEnabled
+        {
+            get { return m_Enabled && m_gameObject != null && m_gameObject.activeInHierarchy; }
+        }
+    }
+}

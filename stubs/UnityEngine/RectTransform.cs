@@ -1,0 +1,26 @@
+// Stand-in for the Unity engine: UnityEngine.RectTransform. Every GameObject here carries one;
+// the anchored position is the local position, and the rect is the size delta around the pivot.
+namespace UnityEngine
+{
+    public class RectTransform : Transform
+    {
+        internal Vector2 m_sizeDelta = new Vector2(100f, 100f);
+
+        public Vector2 anchoredPosition
+        {
+            get { return new Vector2(m_localPosition.x, m_localPosition.y); }
+            set { m_localPosition = new Vector3(value.x, value.y, m_localPosition.z); }
+        }
+
+        public Vector2 sizeDelta
+        {
+            get { return m_sizeDelta; }
+            set { m_sizeDelta = value; }
+        }
+
+        public Rect rect
+        {
+            get { return new Rect(-m_sizeDelta.x / 2f, -m_sizeDelta.y / 2f, m_sizeDelta.x, m_sizeDelta.y); }
+        }
+    }
+}
