@@ -418,6 +418,7 @@ namespace UnityEngine.StandIn
             s_scriptableObjects.Clear();
             s_pendingScene = null;
             QuitRequested = false;
+            Time.timeScale = 1f;
             ActiveSceneName = "";
             Touchscreen.Clear();
             Resources.ClearCache();
