@@ -180,7 +180,7 @@ public class GameBoardMath : MonoBehaviour
 
         // Extra push toward the most common colour, used only when difficulty is positive and a
         // contest is set.
-        if (difficulty > 0 && InformationExchanger.Singleton.m_nextContestTpe != GameConditionContest.EBallTpe.None)
+        if (difficulty > 0 && InformationExchanger.Singleton.m_nextContestTpe != InformationExchanger.ContestTypes.None)
         {
             float sum = 0f;
             // Assumes NumColors does not exceed the number of sorted colours, since both come from

@@ -55,7 +55,7 @@ public class GameBoardPad : MonoBehaviour
     /// </summary>
     public void Initialize()
     {
-        if (InformationExchanger.Singleton.m_nextContestTpe == GameConditionContest.EBallTpe.None)
+        if (InformationExchanger.Singleton.m_nextContestTpe == InformationExchanger.ContestTypes.None)
         {
             //Gameplay is not influenced by creating balls non-randomly
             GameBallPad.Tpe[,] board = GetTutorialBoard();

@@ -128,7 +128,7 @@ public class SharedSoundsManager : MonoBehaviour
         }
         positiveSound.Play(1, true);
     }
-    public void PlaySound(ESounds sound, int priority, bool timeScaleDependant)
+    public void PlaySound(ESounds sound, int priority = 1, bool timeScaleDependant = false)
     {
         SharedSoundsManagerSound sharedSound = GetSound(sound);
         if (sharedSound == null)

@@ -88,7 +88,7 @@ public class TopHUDController : MonoBehaviour, ShopPopup.Listner
         {
             bool canBeFree = false;
             // Fake contests never get free powerups.
-            if (InformationExchanger.Singleton.m_nextContestTpe != SyncedContestManager.ContestTpe.Fake)
+            if (InformationExchanger.Singleton.m_nextContestTpe != InformationExchanger.ContestTypes.Fake)
             {
                 canBeFree = LevelPowerupsManager.Singleton.ShouldPowerupBeFree;
             }
