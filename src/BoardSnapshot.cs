@@ -21,9 +21,8 @@ public class BoardSnapshot : MonoBehaviour {
         DestroyCreatedBalls();
         GameBoardConfig config = GameBoard.GetBoardConfig(lvl.BoardResourceName);
 
-        for(int x = 0; x < GameBoard.NumColunms; ++x){
-            // The board is treated as square, using the column count for both axes.
-            for(int y = 0; y < GameBoard.NumColunms; ++y){
+        for(int x = 0; x < GameBoardMath.c_boardWidth; ++x){
+            for(int y = 0; y < GameBoardMath.c_boardHeight; ++y){
                 
                 int ballData = 0;
                 bool frozen = false;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 
 /// <summary>
 /// Collects one tapped interactable ball, then lets the board react to the gap.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 
 /// <summary>
 /// Same as the ice helper, but only a permanent brick makes it useful.

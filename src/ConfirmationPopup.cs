@@ -54,7 +54,7 @@ public class ConfirmationPopup : UIWindow, PopupWindow.Listner, TDClickManager.B
 	}
 	
 	
-	public void Show(string messageId, Listner listner, Mode mode)
+	public void Show(string messageId, Listner listner = null, Mode mode = Mode.OK_Cancel)
 	{
 		m_listner = listner;
 		m_textToConfirm.text = LocalizationSystem.m_Singleton.GetLocalizedString(messageId);

@@ -191,8 +191,8 @@ public class ContestScreenBtn : MonoBehaviour, ConfirmationPopup.Listner, Server
 
     public void OnPopupFinished(ConfirmationPopup.Choice choice)
     {
-        // Yes on the "not enough energy" popup opens the shop.
-        if(choice == ConfirmationPopup.Choice.Yes)
+        // OK on the "not enough energy" popup opens the shop.
+        if(choice == ConfirmationPopup.Choice.OK)
         {
             m_window.ShowShop();
         }

@@ -43,7 +43,7 @@ public class Point2PointMover : MonoBehaviour
 
     #region Public Methods
 
-    public void MoveToPoint(Vector3 endPoint, float moveTime, Listner listner)
+    public void MoveToPoint(Vector3 endPoint, float moveTime, Listner listner = null)
     {
         // m_currTime is not reset here, so a second call on the same mover resumes from the
         // earlier elapsed time.

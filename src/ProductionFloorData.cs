@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class ProductionFloorData : FloorData {
     [System.Serializable]
-    public class FloorProductionLeveledData : FloorData.FloorLeveledData {
+    public class FloorProductionLeveledData : FloorLeveledData {
         public float m_cooldownTime;
         public int m_productionOutput;
     }
@@ -16,7 +16,7 @@ public class ProductionFloorData : FloorData {
     /// Returns the serialized per-level array through the base type, so callers index levels
     /// without knowing this floor produces resources; null when nothing is assigned.
     /// </summary>
-    public override FloorData.FloorLeveledData[] m_floorLeveledData {
+    public override FloorLeveledData[] m_floorLeveledData {
         get {
             if (m_floorLeveledDataTab != null) {
                 return m_floorLeveledDataTab;

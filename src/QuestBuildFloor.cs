@@ -26,7 +26,7 @@ public class QuestBuildFloor : Quest
             {
                 m_questFloorType = FloorTypes.ResidentialFloor;
             }
-            else if(m_questbuildingType == TowerManager.BuildingType.Tower)
+            else if(m_questbuildingType == TowerManager.BuildingType.Commercial)
             {
                 m_questFloorType = XPLevelManager.Singleton.GetFloor(m_questFloorID);
             }

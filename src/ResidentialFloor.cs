@@ -197,8 +197,8 @@ public override void ChooseRabbitForWorkMode (Workplace workplace)
 	if (m_rabbitType != RabbitTypes.None)
 	{
             // ChooseRabbitForWorkMode can run twice here, once per comparison, when the first
-            // result is not Idle.
-            if (m_rabbitController.ChooseRabbitForWorkMode(workplace) == RabbitController.RabbitState.Idle)
+            // result is not ReadyToWork.
+            if (m_rabbitController.ChooseRabbitForWorkMode(workplace) == RabbitController.RabbitState.ReadyToWork)
             {
                 TowerManager.Singleton.SetFloorToCenterCameraOn(transform, true);
             }

@@ -7,7 +7,7 @@ public class TowerBuildQuest : QuestLogic
         base.VerifyObjective(type, objectToVerify);
 
         // Objects from other event types are ignored, as is an object that is not a TowerFloor.
-        if (type != QuestsManager.QuestEventType.TowerBuild)
+        if (type != QuestsManager.QuestEventType.FloorBuilded)
             return;
 
         TowerFloor floor = objectToVerify as TowerFloor;

@@ -184,10 +184,10 @@ public class TowerSlider : FingerFollower {
     public override void Start() {
         base.Start();
 
-        // A first launch is a saved assistant of Mom with no XP. It starts at the rocket and plays
+        // A first launch is no saved assistant (None) and no XP. It starts at the rocket and plays
         // the cutscene; input stays blocked here because no scroll coroutine runs.
-        RabbitAssistant.AssistantType loadedType = (RabbitAssistant.AssistantType)GameSaveManager.Singleton.GetInt("AssistantSavePrefix", (int)RabbitAssistant.AssistantType.Mom);
-        if (loadedType == RabbitAssistant.AssistantType.Mom && ResourceManager.Singleton.GetResourceAmount(ResourceManager.ResourcesTypes.XP) < 1) {
+        RabbitAssistant.AssistantType loadedType = (RabbitAssistant.AssistantType)GameSaveManager.Singleton.GetInt("AssistantSavePrefix", (int)RabbitAssistant.AssistantType.None);
+        if (loadedType == RabbitAssistant.AssistantType.None && ResourceManager.Singleton.GetResourceAmount(ResourceManager.ResourcesTypes.XP) < 1) {
             m_currentPlace = SliderPlace.Rocket;
             gameObject.transform.position = new Vector3(c_rocketCameraHorizontalPosition, transform.position.y, -100f);
 
