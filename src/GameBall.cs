@@ -622,15 +622,12 @@ public class GameBall : IClickableObject
     public static bool ShareColor(GameBall ball1, GameBall ball2) {
         bool shareColor = false;
 
-        // Only the first colour of ball1 is checked, because of the unconditional break. An empty
-        // colour list gives false.
+        // An empty colour list gives false.
         foreach (GameBall.BallColor color in ball1.m_ballColor) {
             if (ball2.m_ballColor.Contains(color))
             {
                 shareColor = true;
             }
-
-            break;
         }
 
         return shareColor;

@@ -52,7 +52,7 @@ public class GameBallWandering : GameBall {
       }
       nextPos = new Point2(m_boardPos.x - 1, m_boardPos.z);
     } else if (m_wanderingDirection == ConnectionDir.Up) {
-      if (m_boardPos.x == 7) {
+      if (m_boardPos.x == 6) {
         SwitchToOppositeDirection();
         return;
       }
@@ -64,7 +64,7 @@ public class GameBallWandering : GameBall {
       }
       nextPos = new Point2(m_boardPos.x, m_boardPos.z - 1);
     } else if (m_wanderingDirection == ConnectionDir.Right) {
-      if (m_boardPos.z == 7) {
+      if (m_boardPos.z == 6) {
         SwitchToOppositeDirection();
         return;
       }

@@ -58,12 +58,12 @@ public class GameBoard : UnityEngine.MonoBehaviour {
         StartCoroutine("WasTheBoardTouched");
     }
     public void Initialize() {
-        if (InformationExchanger.Singleton.m_nextContestTpe == InformationExchanger.ContestTypes.TutorialContest) {
+        if (InformationExchanger.Singleton.m_nextContestTpe == InformationExchanger.ContestTypes.Tutorial) {
             GameBall.Tpe[,] balls = GetTutorialBoard();
-            // The tutorial layout array is only 6 by 5. Reads past those bounds throw.
+            // The tutorial layout is only 6 by 5; the cells past it get random balls.
             for (int x = 0; x < 7; x++) {
                 for (int y = 0; y < 7; y++) {
-                    GameBall ball = CreateBall(x, y, balls[x, y], 0);
+                    GameBall ball = (x < balls.GetLength(0) && y < balls.GetLength(1)) ? CreateBall(x, y, balls[x, y], 0) : CreateRandomBall(x, y, false);
                     ball.StartFallingDownFrom(y);
                 }
             }
@@ -72,9 +72,7 @@ public class GameBoard : UnityEngine.MonoBehaviour {
             if (InformationExchanger.Singleton.m_nextContestTpe == InformationExchanger.ContestTypes.Contest) {
                 string[] boardPool = TDLevelManager.m_Singleton.m_levelRandomData.GetBoardResourceNamesForDifficulty(InformationExchanger.Singleton.m_nextContestDifficulty);
                 boardResourceName = boardPool[RandomKeeper.Singleton.Range(0, boardPool.Length)];
-                // string.Trim returns a new string, so this call does not change
-                // boardResourceName.
-                boardResourceName.Trim();
+                boardResourceName = boardResourceName.Trim();
             } else {
                 boardResourceName = TDLevelManager.m_Singleton.m_lvl.BoardResourceName;
             }
@@ -105,7 +103,7 @@ public class GameBoard : UnityEngine.MonoBehaviour {
         Singleton = null;
     }
     private GameBall CreateRandomBall(int boardX, int boardY, bool doNotUseDifficultyIfPositive) {
-        if (InformationExchanger.Singleton.m_nextContestTpe == InformationExchanger.ContestTypes.TutorialContest) {
+        if (InformationExchanger.Singleton.m_nextContestTpe == InformationExchanger.ContestTypes.Tutorial) {
             if (TutorialManager.Singleton.TutorialOngoing) {
                 GameBall.Tpe ball = GameRandomKeeper.GetRandomColor(GameModeManager.Singleton.CurrGameMode.NumColors);
                 return CreateBall(boardX, boardY, ball, 0);
@@ -158,9 +156,6 @@ public class GameBoard : UnityEngine.MonoBehaviour {
     private void CollectBallSet(Point2 touchedBallPos) {
         GameBall touchedBall = m_orderedBalls[touchedBallPos.x, touchedBallPos.z];
         GameBoardMath.BoardSearchPieceSet set = m_boardMath.GetBallsSet(m_orderedBalls, touchedBallPos);
-        // The state is set before the neighbour callbacks run, so any callback that sets
-        // BallsFallingDown through OnBallRemovedFromBoardExternal overrides it.
-        m_state = State.BallsCollecting;
         SetCollectionPlaceForSet(set);
 
         // Reset before the balls are collected, so brick lives lost during this move, counted
@@ -196,6 +191,9 @@ public class GameBoard : UnityEngine.MonoBehaviour {
             }
         }
 
+        // Set after the neighbour callbacks, as a wandering piece's step sets BallsFallingDown,
+        // which would skip this move's bonuses.
+        m_state = State.BallsCollecting;
         m_lastCollectedBallPos = touchedBallPos;
         m_lastCollectedBallsAmount = set.pieces.Count;
         // This reads the cell after CollectSelf, so it depends on the collected ball still being

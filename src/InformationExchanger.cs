@@ -31,6 +31,10 @@ public class InformationExchanger : MonoBehaviour
     /// Seeds the board's RandomKeeper, so a contest deals the same boards to every player.
     /// </summary>
     public int m_nextContestSeed;
+    /// <summary>
+    /// The scene the level was started from, where its end goes back to.
+    /// </summary>
+    public string m_levelStartedFromScene = string.Empty;
     public bool m_canShowAdsOnWP8Now = true;
     public bool m_FirstTimeInMainBuildingThisSession = true;
 
@@ -67,6 +71,7 @@ public class InformationExchanger : MonoBehaviour
         m_nextContestTpe = contestType;
         m_nextContestOrLevelId = levelOrContestId;
         m_nextContestDifficulty = difficulty;
+        m_levelStartedFromScene = SceneManager.GetActiveScene().name;
 
         LoadNextSceneWithLoading(c_gameSceneName);
     }
