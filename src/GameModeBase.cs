@@ -68,11 +68,6 @@ public class GameModeBase
         get { return m_totalScore; }
     }
 
-    public int MovesLeft
-    {
-        get { return m_movesLeft; }
-    }
-
     public bool GameFinished
     {
         get { return TDLevelManager.m_Singleton.LevelFinished; }

@@ -71,4 +71,229 @@ public class BoardTests
             Assert.Equal(stars, lvl.AchievedStars);
         }
     }
+
+    /// <summary>1 when a set of that colour gives its points, -1 when it takes them, 0 when it gives nothing.</summary>
+    static int Sign(GameModeBase mode, GameBall.Tpe tpe)
+    {
+        if (mode is GameModeOneColorGivePoints)
+            return ((GameModeOneColorGivePoints)mode).ColorThatGivePoints == tpe ? 1 : 0;
+        if (mode is GameModeSomeColorsGivePoints)
+            return ((GameModeSomeColorsGivePoints)mode).ColorsThatGivePoints.Contains(tpe) ? 1 : 0;
+        if (mode is GameModeColorsChangeEachTap)
+            return ((GameModeColorsChangeEachTap)mode).ColorsThatGivePoints.Contains(tpe) ? 1 : 0;
+        GameModeSomeBallsGiveSomeTake giveTake = mode as GameModeSomeBallsGiveSomeTake;
+        if (giveTake != null)
+            return giveTake.GivingBalls.Contains(tpe) ? 1 : giveTake.TakingBalls.Contains(tpe) ? -1 : 0;
+        // No multiplier is on either group.
+        return mode is GameModeHighCombosGivePoints ? 0 : 1;
+    }
+
+    [Fact]
+    public void EachModeScoresTheSameTwoGroupsByItsRule()
+    {
+        using (World world = new World(Program.c_firstScene))
+        {
+            // The levels of the modes that score taps, all on the Start board.
+            foreach (int level in new[] { 0, 3, 4, 5, 6, 7, 8 })
+            {
+                StartLevel(world, InformationExchanger.ContestTypes.FreePlay, level);
+                GameModeBase mode = Mode;
+                GameModeColorsChangeEachTap colorsChange = mode as GameModeColorsChangeEachTap;
+                System.Collections.Generic.List<GameBall.Tpe> next = colorsChange != null ? colorsChange.NextColorsThatGivePoints : null;
+
+                int expected = Math.Max(0, 30 * Sign(mode, GameBall.Tpe.Blue));
+                TapCell(world, 3, 1);   // three blues
+                if (colorsChange != null)
+                    Assert.Same(next, colorsChange.ColorsThatGivePoints);
+                expected = Math.Max(0, expected + 70 * Sign(mode, GameBall.Tpe.Red));
+                TapCell(world, 0, 0);   // five reds: 50 and a bonus of 20
+
+                if (mode is GameModeOnlyBestMovesGivePoints)
+                    Assert.Equal(new[] { 70, 30 }, ((GameModeOnlyBestMovesGivePoints)mode).BestMovesScores);
+                Assert.Equal(mode is GameModeOnlyBestMovesGivePoints ? 100 : expected, mode.TotalScore);
+                if (mode is GameModeHighCombosGivePoints)
+                {
+                    // The five made a x2 universal ball in the corner, which joins its neighbour's group.
+                    TapCell(world, 1, 0);
+                    Assert.True(mode.TotalScore > 0);
+                }
+                world.Run("wait 3");
+                Assert.Equal(mode.TotalScore, HUDTotalScoreCounter.Singleton.DisplayedScore);
+            }
+            world.NoErrors();
+        }
+    }
+
+    [Fact]
+    public void AnIceLevelShowsItsGoalAndALostLevelGetsOneSecondChance()
+    {
+        using (World world = new World(Program.c_firstScene))
+        {
+            UnityEngine.Random.seed = 0;
+            InformationExchanger.Singleton.LoadGameScene(1, InformationExchanger.ContestTypes.FreePlay, 1, 0);
+            world.Run("wait 4");
+            Assert.Contains("Free every frozen ball.", world.Run("show Windows/ConditionDescWindow"));
+            world.Run("wait 3");
+            Assert.Equal(GameConditionBase.EConditionTpe.DestroyIce, GameModeManager.Singleton.GameCondition.Tpe);
+
+            // Taps far from the frozen ball in the corner leave it frozen.
+            for (int i = 0; i < 5; i++)
+                TapCell(world, 6, 6);
+            world.Run("wait 2");
+            Assert.True(GameBoard.Singleton.OrderedBalls[0, 1].IsFrozen());
+            world.Run("tap Windows/SecondChance/PlayOn");
+            Assert.Contains("Moves \"5\"", world.Run("show HUD/Moves"));
+            Assert.False(TDLevelManager.m_Singleton.LevelFinished);
+
+            for (int i = 0; i < 5; i++)
+                TapCell(world, 6, 6);
+            world.Run("wait 2");
+            string windows = world.Run("show Windows");
+            Assert.DoesNotContain("SecondChance", windows);
+            Assert.Contains("Title \"Out of moves\"", windows);
+            Assert.DoesNotContain("Star1", windows);
+            CampaignLvl lvl = CampaignManager.Singleton.GetLevel(1);
+            Assert.True(lvl.WasEverPlayed);
+            Assert.False(lvl.IsWon);
+            world.NoErrors();
+        }
+    }
+
+    [Fact]
+    public void TheTutorialLevelLetsOnlyItsGroupBeTappedFirst()
+    {
+        using (World world = new World(Program.c_firstScene))
+        {
+            StartLevel(world, InformationExchanger.ContestTypes.Tutorial, 0);
+            Assert.True(TutorialManager.Singleton.TutorialOngoing);
+            Assert.True(TutorialManager.WasTutorialEverShown());
+            TapCell(world, 0, 0);   // a green outside the tutorial's group
+            Assert.Contains("Moves \"5\"", world.Run("show HUD/Moves"));
+            TapCell(world, 0, 2);   // the ten blues it points at
+            Assert.Contains("Moves \"4\"", world.Run("show HUD/Moves"));
+            Assert.True(Mode.TotalScore >= 220);
+            Assert.Contains("Done", world.Run("show Tutorial"));
+            world.Run("wait 5");
+            Assert.False(TutorialManager.Singleton.TutorialOngoing);
+            world.NoErrors();
+        }
+    }
+
+    static bool MakesRun(GameBallPad.Tpe[,] t, int x, int y)
+    {
+        int w = t.GetLength(0), h = t.GetLength(1), run = 1, col = 1;
+        for (int i = x - 1; i >= 0 && t[i, y] == t[x, y]; i--) run++;
+        for (int i = x + 1; i < w && t[i, y] == t[x, y]; i++) run++;
+        for (int i = y - 1; i >= 0 && t[x, i] == t[x, y]; i--) col++;
+        for (int i = y + 1; i < h && t[x, i] == t[x, y]; i++) col++;
+        return run >= 3 || col >= 3;
+    }
+
+    [Fact]
+    public void TheDragModeMovesABallOnTheDragBoardAndScoresItsRun()
+    {
+        using (World world = new World(Program.c_firstScene))
+        {
+            StartLevel(world, InformationExchanger.ContestTypes.FreePlay, 9);
+            Assert.True(GameBoardPad.Singleton.gameObject.activeInHierarchy);
+            GameBallPad[,] balls = GameBoardPad.Singleton.OrderedBalls;
+            int w = balls.GetLength(0), h = balls.GetLength(1);
+            GameBallPad.Tpe[,] t = new GameBallPad.Tpe[w, h];
+            for (int x = 0; x < w; x++)
+                for (int y = 0; y < h; y++)
+                    t[x, y] = balls[x, y].Type;
+
+            // The first swap of neighbours that lines up three.
+            int fx = 0, fy = 0, tx = 0, ty = 0;
+            for (int i = 0; i < w * h * 2 && tx == fx && ty == fy; i++)
+            {
+                int x = i / 2 % w, y = i / 2 / w, nx = x + (i % 2 == 0 ? 1 : 0), ny = y + (i % 2);
+                if (nx >= w || ny >= h)
+                    continue;
+                GameBallPad.Tpe a = t[x, y];
+                t[x, y] = t[nx, ny];
+                t[nx, ny] = a;
+                if (MakesRun(t, x, y) || MakesRun(t, nx, ny))
+                {
+                    fx = x; fy = y; tx = nx; ty = ny;
+                }
+                t[nx, ny] = t[x, y];
+                t[x, y] = a;
+            }
+            Assert.False(fx == tx && fy == ty);
+
+            Vector3 from = Camera.main.WorldToScreenPoint(balls[fx, fy].transform.position);
+            Vector3 to = Camera.main.WorldToScreenPoint(balls[tx, ty].transform.position);
+            int finger = Touchscreen.Press(new Vector2(from.x, from.y));
+            Touchscreen.Move(finger, new Vector2((from.x + to.x) / 2, (from.y + to.y) / 2));
+            Touchscreen.Move(finger, new Vector2(to.x, to.y));
+            Touchscreen.Release(finger);
+            world.Run("wait 5");
+            Assert.Contains("Moves \"7\"", world.Run("show HUD/Moves"));
+            Assert.True(Mode.TotalScore >= 30);
+            world.Run("wait 10");
+            Assert.Equal(Mode.TotalScore, HUDTotalScoreCounter.Singleton.DisplayedScore);
+            world.NoErrors();
+        }
+    }
+
+    [Fact]
+    public void TheTimeModeClockRunsFromTheFirstTapAndEndsTheLevel()
+    {
+        using (World world = new World(Program.c_firstScene))
+        {
+            StartLevel(world, InformationExchanger.ContestTypes.FreePlay, 2);
+            world.Run("wait 2");
+            Assert.Contains("Moves \"0:20\"", world.Run("show HUD/Moves"));
+            TapCell(world, 3, 3, 5f);
+            Assert.Contains("Moves \"0:15\"", world.Run("show HUD/Moves"));
+            Assert.False(TDLevelManager.m_Singleton.LevelFinished);
+            world.Run("wait 16");
+            Assert.True(TDLevelManager.m_Singleton.LevelFinished);
+            Assert.Contains("Moves \"0:00\"", world.Run("show HUD/Moves"));
+            world.NoErrors();
+        }
+    }
+
+    [Fact]
+    public void EnergyRefillsOneChargeEachPeriodOfServerTimeUpToTheMaximumAndIsSaved()
+    {
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        TimeManagerTD.ServerAddress = "http://127.0.0.1:" + port + "/";
+        GameServer server = new GameServer();
+        server.Start(port);
+        try
+        {
+            using (World world = new World(Program.c_firstScene))
+            {
+                TimeManagerTD clock = TimeManagerTD.Singleton;
+                world.Run("wait 1");
+                Assert.True(clock.IsTimeSyncedWithServer);
+                GameConfigManager.Singleton.ConfigData.staminaRechargeSeconds = 10;
+                CampaignManager campaign = CampaignManager.Singleton;
+                Assert.Equal(5, campaign.NumStaminaCharges);
+                campaign.SubtractStaminaCharge();
+                campaign.SubtractStaminaCharge();
+                world.Run("wait 6");
+                Assert.Equal(3, campaign.NumStaminaCharges);
+                Assert.Equal("00:04", campaign.GetTimeTillNextStaminaRechargeString());
+                world.Run("wait 5");
+                Assert.Equal(4, campaign.NumStaminaCharges);
+                world.Run("wait 20");
+                Assert.Equal(5, campaign.NumStaminaCharges);
+                campaign.AddStaminaCharges(2, true);
+
+                world.Restart(Program.c_firstScene);
+                Assert.Equal(7, CampaignManager.Singleton.NumStaminaCharges);
+                world.NoErrors();
+            }
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
 }
