@@ -162,6 +162,12 @@ public class PlayerAnalyticsManager : MonoBehaviour
             instrument.OnRocketLaunched();
     }
 
+    public void OnTutorialScreenChanged(MomTutorialManager.TutorialTpe tutorialType, int screenId)
+    {
+        foreach (PlayerAnalyticsInstrument instrument in m_instruments)
+            instrument.OnTutorialScreenChanged(tutorialType, screenId);
+    }
+
     public void OnSalesDeptDecoration(string stage)
     {
         foreach (PlayerAnalyticsInstrument instrument in m_instruments)
