@@ -65,7 +65,8 @@ namespace UnityEngine
         public override bool Equals(object other)
         {
             Object o = other as Object;
-            if (o == null && other != null)
+            // As in Unity: a destroyed Object equals null and itself, so lists can still remove it.
+            if (o == null && other != null && !(other is Object))
                 return false;
             return this == o;
         }

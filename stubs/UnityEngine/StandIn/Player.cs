@@ -408,8 +408,10 @@ namespace UnityEngine.StandIn
         /// <summary>Destroys everything, DontDestroyOnLoad objects included, and forgets pending work: a fresh player for a test.</summary>
         public static void Reset()
         {
-            foreach (GameObject root in s_roots.ToArray())
-                Lifecycle.DestroyNow(root);
+            // OnDestroy handlers may bring managers back (a Singleton getter); they go too.
+            for (int pass = 0; pass < 10 && s_roots.Count > 0; ++pass)
+                foreach (GameObject root in s_roots.ToArray())
+                    Lifecycle.DestroyNow(root);
             s_roots.Clear();
             s_behaviours.Clear();
             s_startQueue.Clear();
