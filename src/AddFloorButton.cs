@@ -95,6 +95,9 @@ public class AddFloorButton : MonoBehaviour, XPLevelManager.XPChangeListener
 
     private void ChangeToConstructionSiteGraphic()
     {
+        // SetupSelf runs on every XP change; a site already placed is kept, not stacked.
+        if (m_placeForConstrucionSite.childCount > 0)
+            return;
         m_buttonText.gameObject.SetActive(false);
         m_roofSpriteRend.enabled = false;
         var c = Instantiate(Resources.Load("Tower/ConstructionSite"), m_placeForConstrucionSite) as GameObject;

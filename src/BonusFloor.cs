@@ -16,15 +16,6 @@ public class BonusFloor : TowerFloor, ResourceManager.ResourceManagerListener, R
     bool isBuildedInTower;
     public RoadAlphaChanger m_alphaChanger;
 
-    /// <summary>
-    /// Start also runs InitBonus, so a floor initialized through InitializeFloor registers twice;
-    /// each call adds m_maxResizeAmount.
-    /// </summary>
-    private void Start()
-    {
-        InitBonus();
-    }
-
     void InitBonus()
     {
         ResourceManager.Singleton.AddResourcesMax(m_maxResizeAmount, m_bonusType);

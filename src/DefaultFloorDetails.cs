@@ -19,8 +19,9 @@ public class DefaultFloorDetails : FloorDetails {
         m_floorName.text = LocalizationSystem.m_Singleton.GetLocalizedString(FloorDataManager.Singleton.GetFloorData(floor.GetFloorType()).m_floorNameLocalizedID);
         m_floorDescriptionText.text = "Czy coś takiego w ogóle będzie????";
         m_floorLvlText.text = m_floor.GetFloorLvl().ToString();
-        // Upgrading is turned off when the floor is at its top level. For example, with 3 leveled
-        // entries that is level 2.
+        // Upgrading is turned off when the floor is at its top level, and on again for any other
+        // floor. For example, with 3 leveled entries the top level is 2.
+        m_upgradeFloorButton.interactable = true;
         if(FloorDataManager.Singleton.GetFloorData(floor.GetFloorType()).m_floorLeveledData.Length == m_floor.GetFloorLvl() + 1)
         {
             m_upgradeFloorButton.interactable = false;

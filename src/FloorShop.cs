@@ -151,14 +151,14 @@ public class FloorShop : UIWindow
         
     public void OnBuyFloorClicked(int coinsPriceAmount, FloorTypes floorType, float upgradeTime)
     {
+        // The purchase details are stored first, so the delayed callback has them.
+        m_buyCoinsPrice = coinsPriceAmount;
+        m_buyUpgradeTime = upgradeTime;
+        m_buyFloorType = floorType;      
         // If there are enough coins, it buys straight away. If not, the purchase goes to the
         // not-enough-resources window, which can call BuyFloor later.
         if (coinsPriceAmount <= ResourceManager.Singleton.GetResourceAmount(ResourceManager.ResourcesTypes.Coins))
         {
-            // The purchase details are stored first, so the delayed callback has them.
-            m_buyCoinsPrice = coinsPriceAmount;
-            m_buyUpgradeTime = upgradeTime;
-            m_buyFloorType = floorType;      
             BuyFloor();
         }
         else

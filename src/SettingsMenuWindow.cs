@@ -38,6 +38,7 @@ public class SettingsMenuWindow : UIWindow, ConfirmationPopup.Listner
     public override void OnCloseClicked()
     {
         Hide();
+        CloseWindow();
     }
 
     void Hide()

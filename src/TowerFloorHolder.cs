@@ -119,6 +119,11 @@ public class TowerFloorHolder : MonoBehaviour {
 		// 245 matches TowerManager.c_floorHeight, so floor 2 sits at local y 490.
 		this.transform.localPosition = new Vector3 ( 0, 245 * newFloorID, 0 );
 		m_floorID = newFloorID;
+		// The holder's keys move with it: the prefix takes the new ID and the type and level are
+		// saved under it.
+		m_floorSavePrefix = m_floorSavePrefix.Substring ( 0, m_floorSavePrefix.LastIndexOf ( '_' ) + 1 ) + m_floorID.ToString ();
+		GameSaveManager.Singleton.SetInt ( m_floorSavePrefix, ( int ) m_floorType );
+		GameSaveManager.Singleton.SetInt ( m_floorSavePrefix + "_Lvl", m_floorlvl );
 		m_towerFloor.UpdateFloorToNewPosition ( newFloorID );
 	}
 
@@ -214,6 +219,7 @@ public class TowerFloorHolder : MonoBehaviour {
 			// Level is saved after the rebuild; the type key is left unchanged because an upgrade
 			// keeps the floor type.
 			GameSaveManager.Singleton.SetInt ( m_floorSavePrefix + "_Lvl", m_floorlvl );
+			GameSaveManager.Singleton.Resave ();
 		}
 	}
 
