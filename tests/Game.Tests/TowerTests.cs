@@ -1,0 +1,346 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The tower scene's floor and resource jobs (T1-T6, T19, T21-T23, T26), then the rules they rest
+/// on. Each test is a returning player (the first-run intro has chosen an assistant) with the game
+/// server stand-in answering the time.
+/// </summary>
+public class TowerTests : IDisposable
+{
+    readonly GameServer m_server = new GameServer();
+    readonly World m_world;
+
+    public TowerTests()
+    {
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        TimeManagerTD.ServerAddress = "http://127.0.0.1:" + port + "/";
+        m_server.Start(port);
+        m_world = new World();
+        GameSaveManager.Singleton.SetInt(RabbitAssistant.c_RabbitAssistantSavePrefix, 1);
+        GameSaveManager.Singleton.Resave();
+        m_world.Load(Program.c_firstScene);
+        m_world.Run("wait 1.5");
+    }
+
+    public void Dispose()
+    {
+        m_world.Dispose();
+        m_server.Stop();
+    }
+
+    static int Amount(ResourceManager.ResourcesTypes tpe)
+    {
+        return ResourceManager.Singleton.GetResourceAmount(tpe);
+    }
+
+    static int Coins { get { return Amount(ResourceManager.ResourcesTypes.Coins); } }
+    static int Gems { get { return Amount(ResourceManager.ResourcesTypes.Gems); } }
+
+    static TowerFloorHolder Holder(TowerManager.BuildingType building, int floorId)
+    {
+        foreach (TowerFloorHolder h in UnityEngine.Object.FindObjectsOfType<TowerFloorHolder>())
+            if (h.BuildingType == building && h.GetFloor().GetFloorID() == floorId)
+                return h;
+        return null;
+    }
+
+    string Run(params string[] lines)
+    {
+        return m_world.Run(lines);
+    }
+
+    void Restart()
+    {
+        m_world.Restart(Program.c_firstScene);
+        Run("wait 1.5");
+    }
+
+    // T26's taps: the bags, the wall, the furniture, then the level-up award.
+    void DecorateSalesDept()
+    {
+        Run("tap Bag1", "tap Bag2", "drag DecorateSalesDeptMinigameFloor(Clone)/Paint 40 0", "wait 1",
+            "tap DecorateButton(Clone)", "tap DecorateButton(Clone)", "wait 1.5", "tap UI/LevelUp/Claim", "wait 1");
+    }
+
+    // T1's steps for the next home: swipes, the timed build waited out, the wall, the furniture.
+    void BuildHome()
+    {
+        Run("tap ResidentialBuilding/Roof/Build", "drag ConstructionMinigameFloor(Clone) 140 0",
+            "drag ConstructionMinigameFloor(Clone) -140 0", "wait 6.5", "tap StartDecorating",
+            "drag DecorateResidentialMinigameFloor(Clone)/Paint 40 0", "wait 1", "tap DecorateButton(Clone)",
+            "tap DecorateButton(Clone)", "wait 1.5");
+    }
+
+    [Fact]
+    public void T26DecoratingTheSalesDeptPaysEachPhaseQuestAndBuildsTheFloor()
+    {
+        Assert.Contains("Clean up the sales department", Run("show HUD/Quest"));
+        Run("tap Bag1", "tap Bag2", "wait 4");
+        Assert.Contains("Paint the sales department", Run("show HUD/Quest"));
+        Run("drag DecorateSalesDeptMinigameFloor(Clone)/Paint 40 0", "wait 4");
+        Assert.Contains("Furnish the sales department", Run("show HUD/Quest"));
+        Assert.Equal(22, Gems);
+
+        Run("tap DecorateButton(Clone)", "tap DecorateButton(Clone)", "wait 1.5");
+        Assert.Contains("SalesDeptFloor(Clone)", Run("show CommercialBuilding"));
+        Assert.Equal(1, XPLevelManager.Singleton.GetCurrentLevel());
+        Run("tap UI/LevelUp/Claim", "wait 4");
+        Assert.Equal(22 + 2 + 1, Gems);
+        Assert.Contains("Build a second home", Run("show HUD/Quest"));
+        // The empty home tower keeps one construction site through every XP change.
+        string roof = Run("show ResidentialBuilding/Roof");
+        Assert.Equal(roof.IndexOf("ConstructionSite(Clone)"), roof.LastIndexOf("ConstructionSite(Clone)"));
+        m_world.NoErrors();
+    }
+
+    [Fact]
+    public void T1BuildingAHomeTakesItsPriceSwipesTheTimedBuildAndDecorating()
+    {
+        DecorateSalesDept();
+        Assert.Contains("Price \"50\"", Run("show ResidentialBuilding/Roof/Build"));
+        Run("tap ResidentialBuilding/Roof/Build");
+        Assert.Equal(50, Coins);
+        Run("drag ConstructionMinigameFloor(Clone) 140 0", "drag ConstructionMinigameFloor(Clone) -140 0", "wait 1.5");
+        Assert.Equal(2, Amount(ResourceManager.ResourcesTypes.XP));
+        Assert.Contains("SpeedUp", Run("show ResidentialBuilding"));
+
+        int gems = Gems;
+        Run("tap SpeedUp");
+        Assert.Equal(gems - 5, Gems);
+        Run("tap StartDecorating", "drag DecorateResidentialMinigameFloor(Clone)/Paint 40 0", "wait 1",
+            "tap DecorateButton(Clone)", "tap DecorateButton(Clone)", "wait 1.5");
+        Assert.Equal(3, Amount(ResourceManager.ResourcesTypes.XP));
+        Assert.Contains("ResidentialFloor(Clone)", Run("show ResidentialBuilding"));
+
+        Restart();
+        Assert.Contains("ResidentialFloor(Clone)", Run("show ResidentialBuilding"));
+        Assert.Equal(FloorTypes.ResidentialFloor, Holder(TowerManager.BuildingType.Residential, 0).FloorTpe);
+        m_world.NoErrors();
+    }
+
+    [Fact]
+    public void T2AnOfficeFloorAppearsWhenTheLevelUnlocksIt()
+    {
+        DecorateSalesDept();
+        Assert.DoesNotContain("OfficeStorageFloor", Run("show CommercialBuilding"));
+        BuildHome();
+        Run("wait 2");
+        Assert.Equal(2, XPLevelManager.Singleton.GetCurrentLevel());
+        Assert.Contains("OfficeStorageFloor(Clone)", Run("show CommercialBuilding"));
+        Assert.Equal(50, Coins);
+        m_world.NoErrors();
+    }
+
+    [Fact]
+    public void T3TheFloorShopBuildsTheBoughtFloorAfterItsTime()
+    {
+        DecorateSalesDept();
+        TowerFloorHolder holder = Holder(TowerManager.BuildingType.Commercial, 0);
+        UIManager.Singleton.OpenFloorShop(holder);
+        Run("wait 1");
+        Assert.Contains("Price \"40\"", Run("show UI/FloorShop"));
+        Run("tap FloorShopPlace(Clone)/Buy");
+        Assert.Equal(60, Coins);
+        Assert.Equal(FloorTypes.InConstruction, holder.FloorTpe);
+        Run("wait 5.5");
+        Assert.Equal(FloorTypes.SalesDeptFloor, holder.FloorTpe);
+        m_world.NoErrors();
+    }
+
+    [Fact]
+    public void T4UpgradingTheStorageFloorPaysAndRaisesItsBonus()
+    {
+        DecorateSalesDept();
+        BuildHome();
+        Run("wait 2");
+        Assert.Contains("5/30", Run("show OfficeStorageFloor(Clone)/StorageBar"));
+        Run("tap CommercialBuilding/TowerFloorHolder(Clone)/UpgradeButton");
+        Assert.Equal(50 - 30, Coins);
+        Assert.Contains("5/45", Run("show OfficeStorageFloor(Clone)/StorageBar"));
+
+        Restart();
+        Assert.Contains("5/45", Run("show OfficeStorageFloor(Clone)/StorageBar"));
+        Assert.Equal(1, Holder(TowerManager.BuildingType.Commercial, 1).GetFloor().GetFloorLvl());
+        m_world.NoErrors();
+    }
+
+    [Fact]
+    public void T5MovingAFloorSwapsItWithItsNeighbourAndStaysMoved()
+    {
+        DecorateSalesDept();
+        BuildHome();
+        Run("wait 2", "tap CommercialBuilding/TowerFloorHolder(Clone)/DetailsButton", "tap UI/FloorDetails/Move");
+        Run("tap CommercialBuilding/TowerFloorHolder(Clone)/MoveButtons/Up");
+        Assert.Equal(FloorTypes.OfficeStorageFloor, Holder(TowerManager.BuildingType.Commercial, 0).FloorTpe);
+        Assert.Equal(245f, Holder(TowerManager.BuildingType.Commercial, 1).transform.localPosition.y);
+
+        Restart();
+        Assert.Equal(FloorTypes.OfficeStorageFloor, Holder(TowerManager.BuildingType.Commercial, 0).FloorTpe);
+        Assert.Equal(FloorTypes.SalesDeptFloor, Holder(TowerManager.BuildingType.Commercial, 1).FloorTpe);
+        m_world.NoErrors();
+    }
+
+    [Fact]
+    public void T6RerollingAHomesInteriorPaysAndDrawsANewSeed()
+    {
+        DecorateSalesDept();
+        BuildHome();
+        int seed = GameSaveManager.Singleton.GetInt("Floor_0Seed", -1);
+        Run("tap ResidentialBuilding/TowerFloorHolder(Clone)/DetailsButton");
+        Assert.Contains("Price \"10\"", Run("show UI/ResidentialFloorDetails/Reroll"));
+        Run("tap UI/ResidentialFloorDetails/Reroll");
+        Assert.Equal(40, Coins);
+        int newSeed = GameSaveManager.Singleton.GetInt("Floor_0Seed", -1);
+        Assert.NotEqual(seed, newSeed);
+        Assert.Contains("Layout(Clone)", Run("show ResidentialBuilding"));
+
+        Restart();
+        Assert.Equal(newSeed, GameSaveManager.Singleton.GetInt("Floor_0Seed", -1));
+        m_world.NoErrors();
+    }
+
+    [Fact]
+    public void T19TheStorageWindowListsItsResourcesAndFill()
+    {
+        DecorateSalesDept();
+        BuildHome();
+        Run("wait 2", "tap ShowStorage");
+        string window = Run("show UI/Storage");
+        Assert.Contains("Title \"WAREHOUSE\"", window);
+        Assert.Contains("Fill \"Storage: 5/30\"", window);
+        Assert.Contains("image=blueprints", window);
+        Assert.Contains("Amount \"5\"", window);
+        m_world.NoErrors();
+    }
+
+    [Fact]
+    public void T21DragsAndTowerButtonsMoveTheCameraBetweenThePlaces()
+    {
+        Assert.Equal(TowerSlider.SliderPlace.Commercial, TowerSlider.Singleton.CurrentPlace);
+        Run("tap HUD/Buttons/LeftTower", "wait 1");
+        Assert.Equal(TowerSlider.SliderPlace.Residential, TowerSlider.Singleton.CurrentPlace);
+        Assert.Equal(0f, Camera.main.transform.position.x);
+        Assert.DoesNotContain("LeftTower", Run("show HUD/Buttons"));
+
+        Run("drag Main Camera -300 0", "wait 1");
+        Assert.Equal(TowerSlider.SliderPlace.Commercial, TowerSlider.Singleton.CurrentPlace);
+        Assert.Equal(520f, Camera.main.transform.position.x);
+        Run("tap HUD/Buttons/RightTower", "wait 1");
+        Assert.Equal(1040f, Camera.main.transform.position.x);
+        Assert.DoesNotContain("RightTower", Run("show HUD/Buttons"));
+        m_world.NoErrors();
+    }
+
+    [Fact]
+    public void T22SettingsToggleSoundAndMusicAndExitAsksFirst()
+    {
+        Run("tap HUD/Buttons/Settings", "tap UI/Settings/Panel/Sounds", "tap UI/Settings/Panel/Music");
+        Assert.False(GameSoundManager.Singleton.IsSoundOn());
+        Assert.False(GameMusicManager.Singleton.IsMusicOn());
+        Run("tap UI/Settings/Panel/Close", "key Escape");
+        Assert.Contains("Exit the game?", Run("show UI/Confirmation"));
+        Run("tap UI/Confirmation/Cancel", "tap HUD/Buttons/Settings", "tap UI/Settings/Panel/Exit", "tap UI/Confirmation/OK");
+        Assert.True(UnityEngine.StandIn.Player.QuitRequested);
+
+        Restart();
+        Assert.False(GameSoundManager.Singleton.IsSoundOn());
+        Assert.Contains("Sounds [button]\n      Off", Run("tap HUD/Buttons/Settings", "show UI/Settings").Replace("\r", ""));
+        m_world.NoErrors();
+    }
+
+    [Fact]
+    public void T23AShortfallIsPaidWithGemsAndTheBuyGoesOn()
+    {
+        DecorateSalesDept();
+        BuildHome();
+        Run("tap ResidentialBuilding/TowerFloorHolder(Clone)/DetailsButton", "tap UI/ResidentialFloorDetails/Reroll",
+            "tap UI/ResidentialFloorDetails/Close");
+        Assert.Equal(40, Coins);
+        Run("tap ResidentialBuilding/Roof/Build");
+        Assert.Contains("Price \"5\"", Run("show UI/NotEnoughResources"));
+        int gems = Gems;
+        Run("tap UI/NotEnoughResources/Buy");
+        Assert.Equal(0, Coins);
+        Assert.Equal(gems - 5, Gems);
+        Assert.Contains("ConstructionMinigameFloor(Clone)", Run("show ResidentialBuilding"));
+        m_world.NoErrors();
+    }
+
+    [Fact]
+    public void AStorageFloorRaisesItsStorageOnceAndAFullStorageTakesOnlyWhatFits()
+    {
+        Assert.Equal(20, ResourceManager.Singleton.GetResourcesMax(ResourceManager.StorageTypes.Office));
+        DecorateSalesDept();
+        BuildHome();
+        Run("wait 2");
+        Assert.Equal(30, ResourceManager.Singleton.GetResourcesMax(ResourceManager.StorageTypes.Office));
+        ResourceManager rm = ResourceManager.Singleton;
+        Assert.Equal(75, rm.AddResourceNoAnalytics(100, ResourceManager.ResourcesTypes.Patents));
+        Assert.Equal(25, Amount(ResourceManager.ResourcesTypes.Patents));
+        Assert.Equal(1, rm.AddResourceNoAnalytics(1, ResourceManager.ResourcesTypes.TravelTickets, ResourceManager.AddMode.AllOrNth));
+        Assert.Equal(0, rm.AddResourceNoAnalytics(1000, ResourceManager.ResourcesTypes.XP));
+
+        Run("tap CommercialBuilding/TowerFloorHolder(Clone)/UpgradeButton");
+        Assert.Equal(45, ResourceManager.Singleton.GetResourcesMax(ResourceManager.StorageTypes.Office));
+        Restart();
+        Assert.Equal(45, ResourceManager.Singleton.GetResourcesMax(ResourceManager.StorageTypes.Office));
+        Assert.Equal(25, Amount(ResourceManager.ResourcesTypes.Patents));
+        m_world.NoErrors();
+    }
+
+    [Fact]
+    public void TheDetailsWindowOffersTheUpgradeToEachFloorBelowItsTopLevel()
+    {
+        DecorateSalesDept();
+        BuildHome();
+        Run("wait 2", "tap CommercialBuilding/TowerFloorHolder(Clone)/DetailsButton");
+        Assert.Contains("Upgrade [button disabled]", Run("show UI/FloorDetails"));
+        Run("tap UI/FloorDetails/Close");
+        Holder(TowerManager.BuildingType.Commercial, 1).OnOpenDetailsWindow();
+        Assert.Contains("Upgrade [button]", Run("show UI/FloorDetails"));
+        Run("tap UI/FloorDetails/Upgrade");
+        Assert.Equal(20, Coins);
+        Assert.Equal(1, Holder(TowerManager.BuildingType.Commercial, 1).GetFloor().GetFloorLvl());
+        m_world.NoErrors();
+    }
+
+    [Fact]
+    public void TheFloorShopBuildsTheChosenFloorAtItsPriceAfterAGemTopUp()
+    {
+        DecorateSalesDept();
+        BuildHome();
+        Run("tap ResidentialBuilding/TowerFloorHolder(Clone)/DetailsButton", "tap UI/ResidentialFloorDetails/Reroll",
+            "tap UI/ResidentialFloorDetails/Reroll", "tap UI/ResidentialFloorDetails/Close");
+        Assert.Equal(30, Coins);
+        TowerFloorHolder holder = Holder(TowerManager.BuildingType.Commercial, 0);
+        UIManager.Singleton.OpenFloorShop(holder);
+        Run("tap FloorShopPlace(Clone)/Buy", "tap UI/NotEnoughResources/Buy");
+        Assert.Equal(0, Coins);
+        Assert.Equal(FloorTypes.InConstruction, holder.FloorTpe);
+        Run("wait 5.5");
+        Assert.Equal(FloorTypes.SalesDeptFloor, holder.FloorTpe);
+        m_world.NoErrors();
+    }
+
+    [Fact]
+    public void ATimedBuildSurvivesARestartAndEndsWhenItsTimeIsUp()
+    {
+        DecorateSalesDept();
+        Run("tap ResidentialBuilding/Roof/Build", "drag ConstructionMinigameFloor(Clone) 140 0",
+            "drag ConstructionMinigameFloor(Clone) -140 0", "wait 2");
+        // The end date is kept; the clock of the new start is the server's, which the fast-run
+        // frames of the first start were ahead of, so the wait is longer than the build time.
+        Restart();
+        Assert.Contains("SpeedUp", Run("show ResidentialBuilding"));
+        Run("wait 15");
+        Assert.Contains("DecorateResidentialMinigameFloor(Clone)", Run("show ResidentialBuilding"));
+        m_world.NoErrors();
+    }
+}
