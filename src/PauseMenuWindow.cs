@@ -105,6 +105,8 @@ public class PauseMenuWindow : UIWindow, ConfirmationPopup.Listner, TDClickManag
         if (choice == ConfirmationPopup.Choice.OK)
         {
             InformationExchanger.Singleton.m_canShowAdsOnWP8Now = false;
+            // The menu paused the game; the scene it goes to must not stay paused.
+            TimeManagerTD.Singleton.ResumeGame();
             InformationExchanger.Singleton.LoadNextSceneWithLoading("MainBuilding");
         }
         else

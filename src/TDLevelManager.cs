@@ -135,6 +135,8 @@ public class TDLevelManager : MonoBehaviour
         InformationExchanger exchanger = InformationExchanger.Singleton;
         if (exchanger.m_nextContestTpe == InformationExchanger.ContestTypes.FreePlay)
             m_lvl.OnLevelPlayed(AchievedStars, won);
+        if (ReturnSceneName == c_towerSceneName)
+            SaveMinigameReward();
 
         SharedSoundsManager.Singleton.PlaySound(won ? SharedSoundsManager.ESounds.LevelFinishedSound : SharedSoundsManager.ESounds.LevelFinishedSoundFail, 1, false);
         m_resultTitleText.text = LocalizationSystem.m_Singleton.GetLocalizedString(won ? "level_won" : "level_lost");
@@ -142,6 +144,15 @@ public class TDLevelManager : MonoBehaviour
         for (int i = 0; i < m_resultStars.Length; i++)
             m_resultStars[i].gameObject.SetActive(i < AchievedStars);
         m_resultPanel.SetActive(true);
+    }
+
+    /// <summary>
+    /// The resource the score has won, for the tower's minigame floor to hand out.
+    /// </summary>
+    private void SaveMinigameReward()
+    {
+        ExtraInfoManagerBase extraInfo = ExtraInfoManagerBase.Singleton;
+        MinigameFloor.SaveResourceAchievedOnLastMinigame(extraInfo.GetResourceType(), extraInfo.HowManyResourcesCollected(m_finalScore));
     }
 
     /// <summary>

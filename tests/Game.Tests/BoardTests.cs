@@ -59,6 +59,13 @@ public class BoardTests
             int stars = TDLevelManager.m_Singleton.AchievedStars;
             Assert.Equal(won ? lvl.GetStarsForScore(score) : 0, stars);
 
+            // Started from the tower, the level leaves its reward for the minigame floor.
+            ResourceManager.ResourcesTypes reward;
+            int amount;
+            MinigameFloor.GetResourceAchievedOnLastMinigame(out reward, out amount);
+            Assert.Equal(ResourceManager.ResourcesTypes.Carrdogs, reward);
+            Assert.Equal(score >= 400 ? 4 : score / 133, amount);
+
             world.Run("tap Windows/Result/Continue", "wait 0.1");
             Assert.Equal(Program.c_firstScene, Player.ActiveSceneName);
             world.NoErrors();
@@ -294,6 +301,33 @@ public class BoardTests
         finally
         {
             server.Stop();
+        }
+    }
+
+    [Fact]
+    public void TheModeSignShowsTheModeAndPauseTogglesTheSoundAndQuitsTheLevel()
+    {
+        using (World world = new World(Program.c_firstScene))
+        {
+            StartLevel(world, InformationExchanger.ContestTypes.FreePlay, 0);
+            world.Run("tap HUD/ModeSign");
+            Assert.Contains("Every colour gives points.", world.Run("show Windows/ModeDescWindow"));
+            world.Run("tap Windows/ModeDescWindow/Window/Close");
+            Assert.DoesNotContain("Close", world.Run("show Windows/ModeDescWindow"));
+
+            world.Run("tap HUD/Pause");
+            Assert.True(TimeManagerTD.Singleton.IsGamePaused());
+            world.Run("tap Windows/PauseMenu/Canvas/Sounds");
+            Assert.False(GameSoundManager.Singleton.IsSoundOn());
+            world.Run("key Escape");
+            Assert.False(TimeManagerTD.Singleton.IsGamePaused());
+
+            world.Run("tap HUD/Pause", "tap Windows/PauseMenu/Canvas/Exit");
+            Assert.Contains("Leave the level?", world.Run("show Windows/ConfirmationPopup"));
+            world.Run("tap Windows/ConfirmationPopup/OK", "wait 0.1");
+            Assert.Equal(Program.c_firstScene, Player.ActiveSceneName);
+            Assert.False(TimeManagerTD.Singleton.IsGamePaused());
+            world.NoErrors();
         }
     }
 }
