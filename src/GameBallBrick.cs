@@ -113,6 +113,10 @@ public class GameBallBrick : GameBall {
       return;
     }
 
+    // One life per collection, however many of its neighbours the set takes.
+    if (m_lifeLostInCurrentCollection) {
+      return;
+    }
     m_lifeLostInCurrentCollection = true;
 
     m_numLifesLeft--;

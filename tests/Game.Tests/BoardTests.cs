@@ -330,4 +330,17 @@ public class BoardTests
             world.NoErrors();
         }
     }
+
+    [Fact]
+    public void AContestPlaysOneOfItsBoardsWithItsOwnRulesAndGoal()
+    {
+        using (World world = new World(Program.c_firstScene))
+        {
+            StartLevel(world, InformationExchanger.ContestTypes.Contest, 3);
+            Assert.Equal(GameConditionBase.EConditionTpe.Contest, GameModeManager.Singleton.GameCondition.Tpe);
+            Assert.Contains("Moves \"10\"", world.Run("show HUD/Moves"));
+            Assert.DoesNotContain("Stars", world.Run("show HUD"));
+            world.NoErrors();
+        }
+    }
 }
