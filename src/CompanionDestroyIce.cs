@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Linq;
 
 /// <summary>
-/// Collects one tapped interactable ball, then lets the board react to the gap.
+/// Collects one tapped destroyable brick, then lets the board react to the gap.
 /// </summary>
 public class CompanionDestroyIce : CompanionBase 
 {
@@ -11,7 +11,7 @@ public class CompanionDestroyIce : CompanionBase
     {
         GameBall ball = GameBoard.Singleton.GetBallOnPos(new Point2(x,z));
 
-        if(!ball.isInteractable)return;
+        if(!GetInteractableBallTpesStatic().Contains(ball.m_tpe))return;
 
         m_selectedBall = ball;
 

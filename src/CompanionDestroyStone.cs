@@ -11,7 +11,7 @@ public class CompanionDestroyStone : CompanionBase
     {
         GameBall ball = GameBoard.Singleton.GetBallOnPos(new Point2(x,z));
 
-        if(!ball.isInteractable)return;
+        if(!GetInteractableBallTpesStatic().Contains(ball.m_tpe))return;
 
         m_selectedBall = ball;
 

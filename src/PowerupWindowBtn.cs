@@ -160,8 +160,9 @@ public class PowerupWindowBtn : MonoBehaviour
         Vector3 newWorldPos = GameCameraLogic.m_Singleton.GetCamera().ScreenPointToRay(pointerEvenData.position).origin;
         newWorldPos.z = transform.position.z;
 
-        // Dropped below world y 0 counts as on the board; anywhere else does nothing.
-        bool usePowerup = newWorldPos.y < 0;
+        // Dropped below world y 0 counts as on the board; anywhere else, or a disabled button, does
+        // nothing.
+        bool usePowerup = newWorldPos.y < 0 && m_interactable;
         TopHUDController.EDragResults result = TopHUDController.EDragResults.Nothing;
         if (usePowerup)
         {

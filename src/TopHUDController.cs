@@ -9,6 +9,7 @@ public class TopHUDController : MonoBehaviour, ShopPopup.Listner
 
     bool m_globesVisible = false;
     public PowerupWindowOpenBtn m_openBtn;
+    public PowerupAnimation m_powerupAnimation;
 
     public enum EDragResults
     {
@@ -94,6 +95,7 @@ public class TopHUDController : MonoBehaviour, ShopPopup.Listner
             }
 
             int crystalsAmount = PerformCommonUsePowerupActions(btn.m_powerupId, canBeFree);
+            m_powerupAnimation.ShowForPowerup(btn.m_powerupId, crystalsAmount);
             PlayerAnalyticsManager.Singleton.OnPowerupUsed(btn.m_powerupId);
 
             RefreshPowerupAmounts();
