@@ -71,6 +71,12 @@ public class IAPManager : MonoBehaviour, IStoreListener
 
 	private void InitializePurcheasing()
 	{
+		ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+		for (int i = 0; i < this.m_consumables.Length; i++)
+		{
+			builder.AddProduct(this.m_consumables[i].userFriendlyId, ProductType.Consumable);
+		}
+		UnityPurchasing.Initialize(this, builder);
 	}
 
 	public bool IsInitialized()
