@@ -32,8 +32,8 @@ public class TDLevelManager : MonoBehaviour
         }
     }
 
-    public const string c_menuSceneName = "MenuScene";
-    public const string c_towerSceneName = "MainBuilding";
+    private const string c_menuSceneName = "MenuScene";
+    private const string c_towerSceneName = "MainBuilding";
 
     public static TDLevelManager m_Singleton;
 
@@ -158,7 +158,7 @@ public class TDLevelManager : MonoBehaviour
     /// <summary>
     /// A level started from the tower goes back to it; any other to the menu.
     /// </summary>
-    public string ReturnSceneName
+    private string ReturnSceneName
     {
         get { return InformationExchanger.Singleton.m_levelStartedFromScene == c_towerSceneName ? c_towerSceneName : c_menuSceneName; }
     }

@@ -284,7 +284,7 @@ public class BoardTests
                 Assert.Equal(5, campaign.NumStaminaCharges);
                 campaign.SubtractStaminaCharge();
                 campaign.SubtractStaminaCharge();
-                world.Run("wait 6");
+                world.Run("wait 5.5");
                 Assert.Equal(3, campaign.NumStaminaCharges);
                 Assert.Equal("00:04", campaign.GetTimeTillNextStaminaRechargeString());
                 world.Run("wait 5");
