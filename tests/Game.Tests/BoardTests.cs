@@ -324,7 +324,7 @@ public class BoardTests
 
             world.Run("tap HUD/Pause", "tap Windows/PauseMenu/Canvas/Exit");
             Assert.Contains("Leave the level?", world.Run("show Windows/ConfirmationPopup"));
-            world.Run("tap Windows/ConfirmationPopup/OK", "wait 0.1");
+            world.Run("tap Windows/ConfirmationPopup/OK");
             Assert.Equal(Program.c_firstScene, Player.ActiveSceneName);
             Assert.False(TimeManagerTD.Singleton.IsGamePaused());
             world.NoErrors();
