@@ -1,4 +1,6 @@
 // The start's typed commands, one a line, the stand-in of a touch screen and a display:
+//   (PATH: names from a root, Root/Child/...; Name[k] is the k-th later sibling of that name;
+//   the end of a path will do)
 //   tap PATH          a Button's onClick, else a touch at the object's position (the game's click manager)
 //   drag PATH DX DY   the object's drag handlers (OnBeginDrag/OnDrag/OnEndDrag), else a touch dragged by DX, DY pixels
 //   key NAME          a key press (Escape is the phone's Back key)
@@ -194,7 +196,7 @@ public class Commands
     void Print(Transform t, int depth)
     {
         GameObject go = t.gameObject;
-        string line = new string(' ', depth * 2) + go.name;
+        string line = new string(' ', depth * 2) + Player.DisplayName(t);
         Text text = go.GetComponent<Text>();
         if (text != null && text.enabled)
             line += " \"" + text.text.Replace("\n", "\\n") + "\"";

@@ -149,51 +149,61 @@ namespace UnityEngine.StandIn
                     yield return o;
         }
 
+        /// <summary>The object's name, with "[k]" after it for the k-th later sibling of the same name.</summary>
+        public static string DisplayName(Transform t)
+        {
+            IList<Transform> siblings = t.m_parent != null ? (IList<Transform>)t.m_parent.m_children : s_roots.ConvertAll(g => g.m_transform);
+            int k = 0;
+            foreach (Transform s in siblings)
+            {
+                if (s == (object)t)
+                    break;
+                if (s.gameObject.name == t.gameObject.name)
+                    k++;
+            }
+            return k == 0 ? t.gameObject.name : t.gameObject.name + "[" + k + "]";
+        }
+
         public static string PathOf(Transform t)
         {
-            string p = t.gameObject.name;
+            string p = DisplayName(t);
             for (Transform q = t.m_parent; q != null; q = q.m_parent)
-                p = q.gameObject.name + "/" + p;
+                p = DisplayName(q) + "/" + p;
             return p;
         }
 
         /// <summary>
-        /// An object by its path from a root ("Root/Child"); failing that, the first object (in
-        /// hierarchy order) whose path ends with the given one.
+        /// An object by its path from a root ("Root/Child", "Ball[2]" for the third sibling of that
+        /// name); failing that, the first object (in hierarchy order) whose path ends with the given one.
         /// </summary>
         public static Transform FindPath(string path, bool includeInactive)
         {
             path = path.Trim('/');
+            return FindPath(path, includeInactive, false) ?? FindPath(path, includeInactive, true);
+        }
+
+        static Transform FindPath(string path, bool includeInactive, bool suffix)
+        {
             foreach (GameObject root in s_roots.ToArray())
             {
-                if (root.m_destroyed || (!includeInactive && !root.m_activeSelf))
-                    continue;
-                string first = path.Split('/')[0];
-                if (root.name != first)
-                    continue;
-                Transform t = first.Length == path.Length ? root.m_transform : root.m_transform.Find(path.Substring(first.Length + 1));
-                if (t != null && (includeInactive || t.gameObject.activeInHierarchy))
-                    return t;
-            }
-            foreach (GameObject root in s_roots.ToArray())
-            {
-                Transform t = FindSuffix(root.m_transform, path, includeInactive);
+                Transform t = Find(root.m_transform, DisplayName(root.m_transform), path, includeInactive, suffix);
                 if (t != null)
                     return t;
             }
             return null;
         }
 
-        static Transform FindSuffix(Transform t, string path, bool includeInactive)
+        static Transform Find(Transform t, string p, string path, bool includeInactive, bool suffix)
         {
             if (t.gameObject.m_destroyed || (!includeInactive && !t.gameObject.m_activeSelf))
                 return null;
-            string p = PathOf(t);
-            if (p == path || p.EndsWith("/" + path, StringComparison.Ordinal))
+            if (p == path || (suffix && p.EndsWith("/" + path, StringComparison.Ordinal)))
                 return t;
+            if (!suffix && !path.StartsWith(p + "/", StringComparison.Ordinal))
+                return null;
             foreach (Transform child in t.m_children.ToArray())
             {
-                Transform found = FindSuffix(child, path, includeInactive);
+                Transform found = Find(child, p + "/" + DisplayName(child), path, includeInactive, suffix);
                 if (found != null)
                     return found;
             }
