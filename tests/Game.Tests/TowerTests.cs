@@ -66,7 +66,7 @@ public class TowerTests : IDisposable
     void DecorateSalesDept()
     {
         Run("tap Bag1", "tap Bag2", "drag DecorateSalesDeptMinigameFloor(Clone)/Paint 40 0", "wait 1",
-            "tap DecorateButton(Clone)", "tap DecorateButton(Clone)", "wait 1.5", "tap UI/LevelUp/Claim", "wait 1");
+            "tap DecorateButton(Clone)", "tap DecorateButton(Clone)[1]", "wait 1.5", "tap UI/LevelUp/Claim", "wait 1");
     }
 
     // T1's steps for the next home: swipes, the timed build waited out, the wall, the furniture.
@@ -75,7 +75,7 @@ public class TowerTests : IDisposable
         Run("tap ResidentialBuilding/Roof/Build", "drag ConstructionMinigameFloor(Clone) 140 0",
             "drag ConstructionMinigameFloor(Clone) -140 0", "wait 6.5", "tap StartDecorating",
             "drag DecorateResidentialMinigameFloor(Clone)/Paint 40 0", "wait 1", "tap DecorateButton(Clone)",
-            "tap DecorateButton(Clone)", "wait 1.5");
+            "tap DecorateButton(Clone)[1]", "wait 1.5");
     }
 
     [Fact]
@@ -88,7 +88,7 @@ public class TowerTests : IDisposable
         Assert.Contains("Furnish the sales department", Run("show HUD/Quest"));
         Assert.Equal(22, Gems);
 
-        Run("tap DecorateButton(Clone)", "tap DecorateButton(Clone)", "wait 1.5");
+        Run("tap DecorateButton(Clone)", "tap DecorateButton(Clone)[1]", "wait 1.5");
         Assert.Contains("SalesDeptFloor(Clone)", Run("show CommercialBuilding"));
         Assert.Equal(1, XPLevelManager.Singleton.GetCurrentLevel());
         Run("tap UI/LevelUp/Claim", "wait 4");
@@ -115,7 +115,7 @@ public class TowerTests : IDisposable
         Run("tap SpeedUp");
         Assert.Equal(gems - 5, Gems);
         Run("tap StartDecorating", "drag DecorateResidentialMinigameFloor(Clone)/Paint 40 0", "wait 1",
-            "tap DecorateButton(Clone)", "tap DecorateButton(Clone)", "wait 1.5");
+            "tap DecorateButton(Clone)", "tap DecorateButton(Clone)[1]", "wait 1.5");
         Assert.Equal(3, Amount(ResourceManager.ResourcesTypes.XP));
         Assert.Contains("ResidentialFloor(Clone)", Run("show ResidentialBuilding"));
 
@@ -161,7 +161,7 @@ public class TowerTests : IDisposable
         BuildHome();
         Run("wait 2");
         Assert.Contains("5/30", Run("show OfficeStorageFloor(Clone)/StorageBar"));
-        Run("tap CommercialBuilding/TowerFloorHolder(Clone)/UpgradeButton");
+        Run("tap CommercialBuilding/TowerFloorHolder(Clone)[1]/UpgradeButton");
         Assert.Equal(50 - 30, Coins);
         Assert.Contains("5/45", Run("show OfficeStorageFloor(Clone)/StorageBar"));
 
@@ -287,7 +287,7 @@ public class TowerTests : IDisposable
         Assert.Equal(1, rm.AddResourceNoAnalytics(1, ResourceManager.ResourcesTypes.TravelTickets, ResourceManager.AddMode.AllOrNth));
         Assert.Equal(0, rm.AddResourceNoAnalytics(1000, ResourceManager.ResourcesTypes.XP));
 
-        Run("tap CommercialBuilding/TowerFloorHolder(Clone)/UpgradeButton");
+        Run("tap CommercialBuilding/TowerFloorHolder(Clone)[1]/UpgradeButton");
         Assert.Equal(45, ResourceManager.Singleton.GetResourcesMax(ResourceManager.StorageTypes.Office));
         Restart();
         Assert.Equal(45, ResourceManager.Singleton.GetResourcesMax(ResourceManager.StorageTypes.Office));
@@ -302,8 +302,7 @@ public class TowerTests : IDisposable
         BuildHome();
         Run("wait 2", "tap CommercialBuilding/TowerFloorHolder(Clone)/DetailsButton");
         Assert.Contains("Upgrade [button disabled]", Run("show UI/FloorDetails"));
-        Run("tap UI/FloorDetails/Close");
-        Holder(TowerManager.BuildingType.Commercial, 1).OnOpenDetailsWindow();
+        Run("tap UI/FloorDetails/Close", "tap CommercialBuilding/TowerFloorHolder(Clone)[1]/DetailsButton");
         Assert.Contains("Upgrade [button]", Run("show UI/FloorDetails"));
         Run("tap UI/FloorDetails/Upgrade");
         Assert.Equal(20, Coins);
