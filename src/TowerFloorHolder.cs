@@ -320,6 +320,10 @@ public class TowerFloorHolder : MonoBehaviour {
 		m_towerFloor.OnOpenDetailsWindow ();
 	}
 
+	public void OnOpenFloorShop () {
+		UIManager.Singleton.OpenFloorShop ( this );
+	}
+
 	public void OnCloseDetailsWindow () {
 		m_detailsButton.gameObject.SetActive ( true );
 		m_detailsBackground.gameObject.SetActive ( false );

@@ -143,8 +143,7 @@ public class TowerTests : IDisposable
     {
         DecorateSalesDept();
         TowerFloorHolder holder = Holder(TowerManager.BuildingType.Commercial, 0);
-        UIManager.Singleton.OpenFloorShop(holder);
-        Run("wait 1");
+        Run("tap CommercialBuilding/TowerFloorHolder(Clone)/ShopButton", "wait 1");
         Assert.Contains("Price \"40\"", Run("show UI/FloorShop"));
         Run("tap FloorShopPlace(Clone)/Buy");
         Assert.Equal(60, Coins);
@@ -319,8 +318,7 @@ public class TowerTests : IDisposable
             "tap UI/ResidentialFloorDetails/Reroll", "tap UI/ResidentialFloorDetails/Close");
         Assert.Equal(30, Coins);
         TowerFloorHolder holder = Holder(TowerManager.BuildingType.Commercial, 0);
-        UIManager.Singleton.OpenFloorShop(holder);
-        Run("tap FloorShopPlace(Clone)/Buy", "tap UI/NotEnoughResources/Buy");
+        Run("tap CommercialBuilding/TowerFloorHolder(Clone)/ShopButton", "tap FloorShopPlace(Clone)/Buy", "tap UI/NotEnoughResources/Buy");
         Assert.Equal(0, Coins);
         Assert.Equal(FloorTypes.InConstruction, holder.FloorTpe);
         Run("wait 5.5");
