@@ -10,8 +10,21 @@ public class HidablePanel : MonoBehaviour
         None
     }
 
+    private bool m_shown;
+
+    /// <summary>
+    /// A panel not shown before its Start is hidden then, as a window is (UIWindow.Start): its
+    /// object is active at load only so that the logic beside it wakes.
+    /// </summary>
+    private void Start()
+    {
+        if (!m_shown)
+            HideAndDisableGO();
+    }
+
     public void Show(AnimMode mode)
     {
+        m_shown = true;
         gameObject.SetActive(true);
     }
 

@@ -13,7 +13,8 @@
 //            {"ref": "Path/In/This/Scene/Or/Prefab"} or {"res": "Resources/path"} for objects,
 //            a string for a sprite, texture, audio clip or font (a blank one of that name) or for
 //            another object (a Resources path), null for none,
-//            [{"target": "Path", "method": "Name", "arg": value}] for a UnityEvent such as onClick.
+//            [{"target": "Path", "method": "Name", "arg": value}] for a UnityEvent such as onClick
+//            (the target may be an asset too, {"res": "Resources/path"}, as Unity lets a button call a prefab).
 // A serialized object field that the data leaves out is filled with a blank placeholder: a child
 // object named after the field carrying a component of the field's type. For the game's own
 // types (and Camera) an existing object of exactly that type is reused instead, so singletons
@@ -459,7 +460,7 @@ namespace UnityEngine.StandIn
                 Events.PersistentCall pc = new Events.PersistentCall();
                 JsonElement v;
                 if (c.TryGetProperty("target", out v))
-                    pc.m_Target = Resolve(v.GetString(), b);
+                    pc.m_Target = v.ValueKind == JsonValueKind.Object ? Reference(v, typeof(GameObject), b) : Resolve(v.GetString(), b);
                 if (pc.m_Target != null && c.TryGetProperty("class", out v))
                     pc.m_Target = ((GameObject)pc.m_Target).GetComponent(TypeByName(v.GetString()));
                 if (c.TryGetProperty("method", out v))
@@ -473,7 +474,7 @@ namespace UnityEngine.StandIn
                         pc.m_StringArgument = v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
                 }
                 if (pc.m_Target == null)
-                    Debug.LogError(b.File + ": event target '" + (c.TryGetProperty("target", out v) ? v.GetString() : "") + "' not found");
+                    Debug.LogError(b.File + ": event target '" + (c.TryGetProperty("target", out v) ? v.ToString() : "") + "' not found");
                 ev.m_PersistentCalls.Add(pc);
             }
             return ev;
