@@ -32,8 +32,8 @@ public class TDLevelManager : MonoBehaviour
         }
     }
 
-    public const string c_menuSceneName = "MenuScene";
-    public const string c_towerSceneName = "MainBuilding";
+    private const string c_menuSceneName = "MenuScene";
+    private const string c_towerSceneName = "MainBuilding";
 
     public static TDLevelManager m_Singleton;
 
@@ -135,6 +135,8 @@ public class TDLevelManager : MonoBehaviour
         InformationExchanger exchanger = InformationExchanger.Singleton;
         if (exchanger.m_nextContestTpe == InformationExchanger.ContestTypes.FreePlay)
             m_lvl.OnLevelPlayed(AchievedStars, won);
+        if (ReturnSceneName == c_towerSceneName)
+            SaveMinigameReward();
 
         SharedSoundsManager.Singleton.PlaySound(won ? SharedSoundsManager.ESounds.LevelFinishedSound : SharedSoundsManager.ESounds.LevelFinishedSoundFail, 1, false);
         m_resultTitleText.text = LocalizationSystem.m_Singleton.GetLocalizedString(won ? "level_won" : "level_lost");
@@ -145,9 +147,18 @@ public class TDLevelManager : MonoBehaviour
     }
 
     /// <summary>
+    /// The resource the score has won, for the tower's minigame floor to hand out.
+    /// </summary>
+    private void SaveMinigameReward()
+    {
+        ExtraInfoManagerBase extraInfo = ExtraInfoManagerBase.Singleton;
+        MinigameFloor.SaveResourceAchievedOnLastMinigame(extraInfo.GetResourceType(), extraInfo.HowManyResourcesCollected(m_finalScore));
+    }
+
+    /// <summary>
     /// A level started from the tower goes back to it; any other to the menu.
     /// </summary>
-    public string ReturnSceneName
+    private string ReturnSceneName
     {
         get { return InformationExchanger.Singleton.m_levelStartedFromScene == c_towerSceneName ? c_towerSceneName : c_menuSceneName; }
     }
