@@ -68,7 +68,7 @@ public class CompanionTests
             TapCell(world, target);
             Assert.Equal(2, Balls[target.x, target.z].ComboMul);
             hud = world.Run("show Companions");
-            Assert.False(GameCompanionManager.Singleton.HasCompanion);
+            Assert.DoesNotContain("IncMul(Clone)", hud);
             Assert.DoesNotContain("Full1", hud);
             world.NoErrors();
         }
