@@ -1,5 +1,5 @@
 // The start's typed commands, one a line, the stand-in of a touch screen and a display:
-//   tap PATH          a Button's onClick, else a touch at the object's position (the game's click manager)
+//   tap PATH          a Button's onClick, a Toggle flips, else a touch at the object's position (the game's click manager)
 //   drag PATH DX DY   the object's drag handlers (OnBeginDrag/OnDrag/OnEndDrag), else a touch dragged by DX, DY pixels
 //   key NAME          a key press (Escape is the phone's Back key)
 //   wait SECONDS      runs frames for that much game time
@@ -116,6 +116,13 @@ public class Commands
             {
                 Debug.LogException(e);
             }
+            Player.Frame();
+            return;
+        }
+        Toggle toggle = go.GetComponent<Toggle>();
+        if (toggle != null && toggle.enabled && toggle.interactable)
+        {
+            toggle.isOn = !toggle.isOn;
             Player.Frame();
             return;
         }
