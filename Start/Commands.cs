@@ -2,6 +2,7 @@
 //   tap PATH          a Button's onClick, else a touch at the object's position (the game's click manager)
 //   drag PATH DX DY   the object's drag handlers (OnBeginDrag/OnDrag/OnEndDrag), else a touch dragged by DX, DY pixels
 //   key NAME          a key press (Escape is the phone's Back key)
+//   type PATH TEXT    types TEXT into the input field at PATH (the phone's keyboard)
 //   wait SECONDS      runs frames for that much game time
 //   scene NAME        loads a scene
 //   show [PATH]       prints the active objects under PATH with their texts, sprites and button states
@@ -48,6 +49,14 @@ public class Commands
                 Touchscreen.PressKey(Touchscreen.KeyByName(arg));
                 Settle();
                 break;
+            case "type":
+                if (parts.Length < 2)
+                {
+                    m_out.WriteLine("usage: type PATH TEXT");
+                    break;
+                }
+                Type(parts[1], arg.Substring(parts[1].Length).Trim());
+                break;
             case "wait":
                 Player.RunSeconds(F(arg));
                 break;
@@ -61,7 +70,7 @@ public class Commands
             case "quit":
                 return false;
             default:
-                m_out.WriteLine("unknown command '" + parts[0] + "' (tap, drag, key, wait, scene, show, quit)");
+                m_out.WriteLine("unknown command '" + parts[0] + "' (tap, drag, key, type, wait, scene, show, quit)");
                 break;
         }
         return !Player.QuitRequested;
@@ -122,6 +131,21 @@ public class Commands
         int finger = Touchscreen.Press(ScreenPos(go));
         Touchscreen.Release(finger);
         Settle();
+    }
+
+    public void Type(string path, string text)
+    {
+        GameObject go = Find(path);
+        if (go == null)
+            return;
+        InputField input = go.GetComponent<InputField>();
+        if (input == null || !input.interactable)
+        {
+            m_out.WriteLine("'" + path + "' is no input field one can type in");
+            return;
+        }
+        input.text = text;
+        Player.Frame();
     }
 
     static bool CallHandler(GameObject go, string method, PointerEventData data)

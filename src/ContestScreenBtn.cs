@@ -45,10 +45,11 @@ public class ContestScreenBtn : MonoBehaviour, ConfirmationPopup.Listner, Server
     void OnDestroy()
     {
         // During application quit the cacher singleton may already be gone, so unregistering is
-        // skipped.
+        // skipped. A logo still downloading must not land on this destroyed row.
         if(!InformationExchanger.Singleton.IsApplicationQuiting)
         {
             ServerDataCacher.Singleton.ScoresDataHandler.RemoveListner(this);
+            LogoManager.Singleton.RemoveLogoRequest(m_logo);
         }
     }
 

@@ -125,7 +125,8 @@ public class LogoManager : MonoBehaviour
         }
         m_State = EState.DownloadingLogos;
         WaitingLogo logoToDownload = m_logosToDownload[0];
-        WWW www = new WWW(GameConfigManager.Singleton.ConfigData.logosServerPath + logoToDownload.logoFileName);
+        // The logos lie on the game server, at this path under its address.
+        WWW www = new WWW(TimeManagerTD.ServerAddress + GameConfigManager.Singleton.ConfigData.logosServerPath + logoToDownload.logoFileName);
         yield return www;
         if (www.error != null)
         {
