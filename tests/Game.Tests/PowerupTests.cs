@@ -1,0 +1,91 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>Powerups: dragged from the globes onto the board, their crystals, and the ones a player receives.</summary>
+public class PowerupTests
+{
+    static PowerupsManager Powerups { get { return PowerupsManager.Singleton; } }
+
+    /// <summary>Starts level 3, where powerups come in; played before, so it gives none free.</summary>
+    static void StartLevel(World world, bool playedBefore = true)
+    {
+        if (playedBefore)
+            CampaignManager.Singleton.GetLevel(3).OnLevelPlayed(0, false);
+        UnityEngine.Random.seed = 0;
+        InformationExchanger.Singleton.LoadGameScene(1, InformationExchanger.ContestTypes.FreePlay, 3, 0);
+        world.Run("wait 4");
+    }
+
+    static int CountUniversals()
+    {
+        int n = 0;
+        foreach (GameBall b in GameBoard.Singleton.OrderedBalls)
+            if (b != null && b.m_tpe == GameBall.Tpe.Universal)
+                n++;
+        return n;
+    }
+
+    [Fact]
+    public void B4APowerupDroppedOnTheBoardTurnsBallsUniversalSpendsItsStockAndPaysCrystals()
+    {
+        using (World world = new World(Program.c_firstScene))
+        {
+            StartLevel(world);
+            int universals = CountUniversals();
+            Assert.Contains("Amount \"1\"", world.Run("tap TopHUD/Open/Button", "show TopHUD/Globe0"));
+
+            world.Run("drag TopHUD/Globe0 0 -1000");
+            Assert.Contains("Crystals \"+5\"", world.Run("show TopHUD/PowerupAnimation"));
+            world.Run("wait 3");
+            Assert.Equal(universals + 3, CountUniversals());
+            Assert.Contains("Amount \"0\"", world.Run("show TopHUD/Globe0"));
+            world.NoErrors();
+
+            world.Restart(Program.c_firstScene);
+            Assert.Equal(0, Powerups.GetPowerupAmount(0));
+            Assert.Equal(1, Powerups.GetPowerupAmount(1));
+            Assert.Equal(5, CompanionManager.Singleton.NumCrystals);
+        }
+    }
+
+    [Fact]
+    public void EachUseOfALevelPaysTheNextCrystalsOfTheTableAndTheLevelThatIntroducesPowerupsGivesTheFirstFree()
+    {
+        using (World world = new World(Program.c_firstScene))
+        {
+            Powerups.AddPowerup(0, 3);
+            StartLevel(world, false);
+            Assert.Contains("Free", world.Run("tap TopHUD/Open/Button", "show TopHUD/Open"));
+            int[] crystals = { 5, 8, 9, 10 };
+            int[] stock = { 4, 3, 2, 1 };
+            for (int i = 0; i < 4; i++)
+            {
+                world.Run("drag TopHUD/Globe0 0 -1000", "wait 3");
+                Assert.Equal(crystals[i], CompanionManager.Singleton.NumCrystals);
+                Assert.Equal(stock[i], Powerups.GetPowerupAmount(0));
+                world.Run("tap TopHUD/Open/Button");
+            }
+            world.NoErrors();
+        }
+    }
+
+    [Fact]
+    public void ADropWhileTheBoardIsBusySpendsNothingAndAnEmptyGlobeOpensTheShop()
+    {
+        using (World world = new World(Program.c_firstScene))
+        {
+            StartLevel(world);
+            world.Run("tap TopHUD/Open/Button", "tap Board/GameBoard/Red(Clone)");
+            Assert.True(GameBoard.Singleton.IsBoardBusy());
+            world.Run("drag TopHUD/Globe0 0 -1000", "wait 3");
+            Assert.Equal(1, Powerups.GetPowerupAmount(0));
+            Assert.Equal(0, CompanionManager.Singleton.NumCrystals);
+
+            world.Run("drag TopHUD/Globe0 0 -1000", "wait 5", "tap TopHUD/Open/Button", "drag TopHUD/Globe0 0 -1000");
+            Assert.Contains("Window", world.Run("show Windows/Shop"));
+            Assert.Equal(0, Powerups.GetPowerupAmount(0));
+            Assert.Equal(5, CompanionManager.Singleton.NumCrystals);
+            world.NoErrors();
+        }
+    }
+}
