@@ -1,3 +1,6 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -86,6 +89,65 @@ public class PowerupTests
             Assert.Equal(0, Powerups.GetPowerupAmount(0));
             Assert.Equal(5, CompanionManager.Singleton.NumCrystals);
             world.NoErrors();
+        }
+    }
+
+    static int FreePort()
+    {
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    [Fact]
+    public void M4ASubscriptionGivesItsPowerupsOnTheMapOnceADayUntilItsDaysRunOut()
+    {
+        int port = FreePort();
+        TimeManagerTD.ServerAddress = "http://127.0.0.1:" + port + "/";
+        DateTime day = new DateTime(2024, 5, 1, 12, 0, 0, DateTimeKind.Utc);
+        GameServer server = new GameServer();
+        server.Now = () => day;
+        server.Start(port);
+        try
+        {
+            using (World world = new World(Program.c_firstScene))
+            {
+                // As a bought subscription would: two powerups a day for two days.
+                Powerups.AddPowerupSubscription(2, 2);
+                int total = Powerups.GetTotalPowerupsNum();
+                for (int d = 0; d < 3; d++)
+                {
+                    world.Restart("MenuScene");
+                    world.Run("wait 2");
+                    string window = world.Run("show Windows/PowerupRecievedWindow");
+                    if (d < 2)
+                    {
+                        total += 2;
+                        Assert.Contains("Message \"Your daily purchase bonus\"", window);
+                        Assert.Contains("Amount \"x2\"", window);
+                        Assert.Contains("image=powerup_", window);
+                        world.Run("tap PowerupRecievedWindow/Window/Close");
+                        Assert.DoesNotContain("  Window", world.Run("show Windows/PowerupRecievedWindow"));
+                    }
+                    else
+                        Assert.DoesNotContain("  Window", window);
+                    Assert.Equal(total, Powerups.GetTotalPowerupsNum());
+
+                    // The same day again grants nothing more.
+                    world.Restart("MenuScene");
+                    world.Run("wait 2");
+                    Assert.DoesNotContain("  Window", world.Run("show Windows/PowerupRecievedWindow"));
+                    Assert.Equal(total, Powerups.GetTotalPowerupsNum());
+                    day = day.AddDays(1);
+                }
+                world.NoErrors();
+            }
+        }
+        finally
+        {
+            server.Stop();
         }
     }
 }
