@@ -233,7 +233,7 @@ public class Commands
             line += " \"" + text.text.Replace("\n", "\\n") + "\"";
         Image image = go.GetComponent<Image>();
         if (image != null && image.enabled && image.sprite != null)
-            line += " image=" + image.sprite.name;
+            line += " image=" + (image.sprite.name.Length == 0 && image.sprite.texture != null ? "<picture " + image.sprite.texture.width + "x" + image.sprite.texture.height + ">" : image.sprite.name);
         SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
         if (sr != null && sr.enabled && sr.sprite != null)
             line += " sprite=" + sr.sprite.name;

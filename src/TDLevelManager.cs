@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// the won resource for a tower minigame floor) and shown, and Continue goes back to the scene the
 /// level was started from.
 /// </summary>
-public class TDLevelManager : MonoBehaviour
+public class TDLevelManager : MonoBehaviour, ServerDataCacherCurrentScoresHandler.RequestListner
 {
     /// <summary>
     /// Contest boards by difficulty: each entry's BoardResourceName lists the boards to pick from,
@@ -144,6 +144,26 @@ public class TDLevelManager : MonoBehaviour
         for (int i = 0; i < m_resultStars.Length; i++)
             m_resultStars[i].gameObject.SetActive(i < AchievedStars);
         m_resultPanel.SetActive(true);
+
+        // A contest's score goes to the server when it beats the player's best there; the result's
+        // title then tells how that went.
+        if (exchanger.m_nextContestTpe == InformationExchanger.ContestTypes.Contest)
+            ServerDataCacher.Singleton.ScoresDataHandler.UpdateContestScore(exchanger.m_nextContestOrLevelId, m_finalScore, this);
+    }
+
+    public void OnRequestSuccessful()
+    {
+        m_resultTitleText.text = LocalizationSystem.m_Singleton.GetLocalizedString("contest_score_kept");
+    }
+
+    public void OnRequestFailed()
+    {
+        m_resultTitleText.text = LocalizationSystem.m_Singleton.GetLocalizedString("contest_score_not_sent");
+    }
+
+    public void OnContestEnded()
+    {
+        m_resultTitleText.text = LocalizationSystem.m_Singleton.GetLocalizedString("contest_ended_id");
     }
 
     /// <summary>
