@@ -104,12 +104,13 @@ public class ContestTests : IDisposable
             Assert.Equal("2000\t" + score + "\t1", Ask("scores?user=" + me));
 
             // A lower score is not sent; a higher one is, and the server keeps the best.
-            bool sent = false;
-            ServerDataCacher.Singleton.ScoresDataHandler.UpdateContestScore(2000, score - 1, new Listener(() => sent = true));
-            Assert.True(sent);
-            ServerDataCacher.Singleton.ScoresDataHandler.UpdateContestScore(2000, score + 5, new Listener(() => sent = true));
+            bool answered = false;
+            ServerDataCacher.Singleton.ScoresDataHandler.UpdateContestScore(2000, score - 1, new Listener(() => answered = true));
+            Assert.True(answered);
+            ServerDataCacher.Singleton.ScoresDataHandler.UpdateContestScore(2000, score + 5, new Listener(() => answered = true));
             world.Run("wait 0.5");
             Assert.Equal("2000\t" + (score + 5) + "\t1", Ask("scores?user=" + me));
+            Assert.Equal((score + 5).ToString(), Ask("score?user=" + me + "&contest=2000&score=1"));
 
             world.Run("tap Windows/Result/Continue", "wait 0.1");
             world.Run("tap Screens/FreePlay/Bar/Contests", "wait 1");
