@@ -154,36 +154,45 @@ public class CompanionTests
     [Fact]
     public void M3TheCompanionsWindowUnlocksForItsPriceInCrystalsAsksWhenTooFewAndChoosesWhoComes()
     {
-        using (World world = new World("MenuScene"))
+        GameServer server = PowerupTests.StartServer();
+        try
         {
-            string window = world.Run("tap Screens/FreePlay/Bar/Companions", "wait 0.5", "show Windows/CompanionsWindow");
-            Assert.Contains("Crystals \"0\"", window);
-            Assert.Contains("Description \"Raises the combo multiplier of a ball.\"", window);
-            Assert.Contains("Price \"5\"", window);
-            Assert.Contains("Not enough crystals.", world.Run("tap CompanionsWindow/Window/Details/Buy", "show Windows/Confirmation"));
-            world.Run("tap Windows/Confirmation/OKOnly", "tap CompanionsWindow/Window/Close");
+            using (World world = new World("MenuScene"))
+            {
+                string window = world.Run("wait 2", "tap Windows/ClientMessage/Panel/Close", "tap Screens/FreePlay/Bar/Companions", "wait 0.5", "show Windows/CompanionsWindow");
+                Assert.Contains("Crystals \"0\"", window);
+                Assert.Contains("Description \"Raises the combo multiplier of a ball.\"", window);
+                Assert.Contains("Price \"5\"", window);
+                Assert.Contains("Not enough crystals.", world.Run("tap CompanionsWindow/Window/Details/Buy", "show Windows/Confirmation"));
+                world.Run("tap Windows/Confirmation/OKOnly", "tap CompanionsWindow/Window/Close");
 
-            // Eight crystals, as two powerups in a level give: one companion, not a second.
-            CompanionManager.Singleton.AddCrystals(8);
-            world.Run("tap Screens/FreePlay/Bar/Companions", "wait 0.5", "tap CompanionsWindow/Window/List/Scroll/Content/Freez", "wait 1");
-            Assert.Contains("Description \"Freezes a ball.\"", world.Run("show CompanionsWindow/Window/Details"));
-            world.Run("tap CompanionsWindow/Window/Details/Buy", "wait 1.5");
-            window = world.Run("show Windows/CompanionsWindow");
-            Assert.Contains("Crystals \"3\"", window);
-            Assert.Contains("WantIt [on]", window);
-            Assert.True(CompanionManager.Singleton.IsCompanionUsed(CompanionBase.Tpe.Freez));
+                // Eight crystals, as two powerups in a level give: one companion, not a second.
+                CompanionManager.Singleton.AddCrystals(8);
+                world.Run("tap Screens/FreePlay/Bar/Companions", "wait 0.5", "tap CompanionsWindow/Window/List/Scroll/Content/Freez", "wait 1");
+                Assert.Contains("Description \"Freezes a ball.\"", world.Run("show CompanionsWindow/Window/Details"));
+                world.Run("tap CompanionsWindow/Window/Details/Buy", "wait 1.5");
+                window = world.Run("show Windows/CompanionsWindow");
+                Assert.Contains("Crystals \"3\"", window);
+                Assert.Contains("WantIt [on]", window);
+                Assert.True(CompanionManager.Singleton.IsCompanionUsed(CompanionBase.Tpe.Freez));
 
-            world.Run("tap CompanionsWindow/Window/List/Scroll/Content/IncMul", "wait 1");
-            Assert.Contains("Not enough crystals.", world.Run("tap CompanionsWindow/Window/Details/Buy", "show Windows/Confirmation"));
-            world.Run("tap Windows/Confirmation/OKOnly", "tap CompanionsWindow/Window/List/Scroll/Content/Freez", "wait 1");
-            Assert.Contains("WantIt [off]", world.Run("tap CompanionsWindow/Window/Details/Owned/WantIt", "show CompanionsWindow/Window/Details"));
-            world.NoErrors();
+                world.Run("tap CompanionsWindow/Window/List/Scroll/Content/IncMul", "wait 1");
+                Assert.Contains("Not enough crystals.", world.Run("tap CompanionsWindow/Window/Details/Buy", "show Windows/Confirmation"));
+                world.Run("tap Windows/Confirmation/OKOnly", "tap CompanionsWindow/Window/List/Scroll/Content/Freez", "wait 1");
+                Assert.Contains("WantIt [off]", world.Run("tap CompanionsWindow/Window/Details/Owned/WantIt", "show CompanionsWindow/Window/Details"));
+                world.NoErrors();
 
-            world.Restart("MenuScene");
-            Assert.Equal(3, CompanionManager.Singleton.NumCrystals);
-            Assert.True(CompanionManager.Singleton.IsCompanionUnlocked(CompanionBase.Tpe.Freez));
-            Assert.False(CompanionManager.Singleton.IsCompanionUsed(CompanionBase.Tpe.Freez));
-            Assert.False(CompanionManager.Singleton.IsCompanionUnlocked(CompanionBase.Tpe.IncMul));
+                world.Restart("MenuScene");
+                Assert.Equal(3, CompanionManager.Singleton.NumCrystals);
+                Assert.True(CompanionManager.Singleton.IsCompanionUnlocked(CompanionBase.Tpe.Freez));
+                Assert.False(CompanionManager.Singleton.IsCompanionUsed(CompanionBase.Tpe.Freez));
+                Assert.False(CompanionManager.Singleton.IsCompanionUnlocked(CompanionBase.Tpe.IncMul));
+            }
+        }
+        finally
+        {
+            server.Stop();
+            TimeManagerTD.ServerAddress = null;
         }
     }
 }

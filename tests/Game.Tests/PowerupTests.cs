@@ -92,24 +92,25 @@ public class PowerupTests
         }
     }
 
-    static int FreePort()
+    /// <summary>The game server stand-in on a free port, the game's clock set to ask it.</summary>
+    internal static GameServer StartServer()
     {
         TcpListener l = new TcpListener(IPAddress.Loopback, 0);
         l.Start();
         int port = ((IPEndPoint)l.LocalEndpoint).Port;
         l.Stop();
-        return port;
+        TimeManagerTD.ServerAddress = "http://127.0.0.1:" + port + "/";
+        GameServer server = new GameServer();
+        server.Start(port);
+        return server;
     }
 
     [Fact]
     public void M4ASubscriptionGivesItsPowerupsOnTheMapOnceADayUntilItsDaysRunOut()
     {
-        int port = FreePort();
-        TimeManagerTD.ServerAddress = "http://127.0.0.1:" + port + "/";
         DateTime day = new DateTime(2024, 5, 1, 12, 0, 0, DateTimeKind.Utc);
-        GameServer server = new GameServer();
+        GameServer server = StartServer();
         server.Now = () => day;
-        server.Start(port);
         try
         {
             using (World world = new World(Program.c_firstScene))
@@ -120,16 +121,16 @@ public class PowerupTests
                 for (int d = 0; d < 3; d++)
                 {
                     world.Restart("MenuScene");
-                    world.Run("wait 2");
-                    string window = world.Run("show Windows/PowerupRecievedWindow");
+                    world.Run("wait 2", "tap Windows/ClientMessage/Panel/Close", "wait 1");
+                    string window = world.Run("show ContestWindows/PowerupRecieved");
                     if (d < 2)
                     {
                         total += 2;
                         Assert.Contains("Message \"Your daily purchase bonus\"", window);
                         Assert.Contains("Amount \"x2\"", window);
                         Assert.Contains("image=powerup_", window);
-                        world.Run("tap PowerupRecievedWindow/Window/Close");
-                        Assert.DoesNotContain("  Window", world.Run("show Windows/PowerupRecievedWindow"));
+                        world.Run("tap ContestWindows/PowerupRecieved/Window/Close");
+                        Assert.DoesNotContain("  Window", world.Run("show ContestWindows/PowerupRecieved"));
                     }
                     else
                         Assert.DoesNotContain("  Window", window);
@@ -138,7 +139,7 @@ public class PowerupTests
                     // The same day again grants nothing more.
                     world.Restart("MenuScene");
                     world.Run("wait 2");
-                    Assert.DoesNotContain("  Window", world.Run("show Windows/PowerupRecievedWindow"));
+                    Assert.DoesNotContain("  Window", world.Run("show ContestWindows/PowerupRecieved"));
                     Assert.Equal(total, Powerups.GetTotalPowerupsNum());
                     day = day.AddDays(1);
                 }
@@ -148,6 +149,7 @@ public class PowerupTests
         finally
         {
             server.Stop();
+            TimeManagerTD.ServerAddress = null;
         }
     }
 }
