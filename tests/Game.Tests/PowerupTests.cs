@@ -152,4 +152,57 @@ public class PowerupTests
             TimeManagerTD.ServerAddress = null;
         }
     }
+
+    /// <summary>Plays the first contest of the list and comes back to the map.</summary>
+    static void EnterContest(World world)
+    {
+        world.Run("tap Screens/FreePlay/Bar/Contests", "wait 1", "tap ContestWindows/Main/List/Content/ContestRow(Clone)/Play", "wait 3");
+        Assert.Equal("GameScene", UnityEngine.StandIn.Player.ActiveSceneName);
+        TDLevelManager.m_Singleton.OnLevelFinished(100, true);
+        world.Run("wait 3", "tap Windows/Result/Continue", "wait 1");
+    }
+
+    [Fact]
+    public void M4EnteringAContestGivesOnePowerupADayCollectedFromTheRewards()
+    {
+        int days = 0;
+        GameServer server = StartServer();
+        server.Now = () => DateTime.UtcNow.AddDays(days);
+        try
+        {
+            using (World world = new World("MenuScene"))
+            {
+                world.Run("wait 2", "tap Windows/ClientMessage/Panel/Close", "tap Screens/FreePlay/Bar/Contests", "wait 1");
+                world.Run("type ContestWindows/ChooseName/Name Bunny", "tap ContestWindows/ChooseName/OK", "wait 1", "tap ContestWindows/Main/Close");
+                EnterContest(world);
+                Assert.Single(Powerups.UnclaimedRewards);
+                EnterContest(world);
+                Assert.Single(Powerups.UnclaimedRewards);
+
+                days = 1;
+                world.Restart("MenuScene");
+                world.Run("wait 2", "tap Windows/ClientMessage/Panel/Close");
+                EnterContest(world);
+                Assert.Equal(2, Powerups.UnclaimedRewards.Count);
+
+                int powerup = Powerups.UnclaimedRewards[0].PowerupId;
+                int before = Powerups.GetPowerupAmount(powerup);
+                world.Run("tap Screens/FreePlay/Bar/Rewards", "wait 1");
+                Assert.Contains("For taking part in a contest", world.Run("show ContestWindows/Rewards"));
+                world.Run("tap ContestWindows/Rewards/Collect", "wait 1");
+                Assert.Contains("Amount \"x1\"", world.Run("show ContestWindows/PowerupRecieved"));
+                Assert.Equal(before + 1, Powerups.GetPowerupAmount(powerup));
+                world.NoErrors();
+
+                world.Restart("MenuScene");
+                Assert.Single(Powerups.UnclaimedRewards);
+                Assert.Equal(before + 1, Powerups.GetPowerupAmount(powerup));
+            }
+        }
+        finally
+        {
+            server.Stop();
+            TimeManagerTD.ServerAddress = null;
+        }
+    }
 }
