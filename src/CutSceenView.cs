@@ -36,7 +36,7 @@ public class CutSceenView : UIWindow {
         }
         // The first screen appears after the first-start delay instead of a full interval. For
         // example, with 5 and 1 it appears 1 second in.
-        m_timer = Time.time + m_timeBeetweenScreens - m_timeToFirstAnimationStart;
+        m_timer = Time.time - m_timeBeetweenScreens + m_timeToFirstAnimationStart;
     }
 
     private void Update()

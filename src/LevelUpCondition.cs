@@ -6,7 +6,6 @@ public class LevelUpCondition : MomTutorial
 	
 	protected override bool ShouldShowInternal()
 	{
-		// Compares with 2 directly; m_levelRequired is not read.
-		return XPLevelManager.Singleton.GetCurrentLevel() == 2;
+		return XPLevelManager.Singleton.GetCurrentLevel() == m_levelRequired;
 	}
 }

@@ -50,10 +50,18 @@ public class MomTutorialManager : MonoBehaviour {
 
     /// <summary>
     /// Called after cutscenes, windows and camera scrolls; while a tutorial runs it does nothing,
-    /// otherwise the first child tutorial that should show starts.
+    /// without a chosen assistant it opens the choice, otherwise the first child tutorial that
+    /// should show starts.
     /// </summary>
     public void StartTutorialIfNeeded() {
         if (IsTutorialInProgress) {
+            return;
+        }
+
+        // The first run's intro ends here: the assistant is chosen before any tutorial, and the
+        // choice window comes back here when it closes.
+        if (GameSaveManager.Singleton.GetInt(RabbitAssistant.c_RabbitAssistantSavePrefix, 0) == (int)RabbitAssistant.AssistantType.None) {
+            UIManager.Singleton.OnOpenChooseRabbitWindow();
             return;
         }
 

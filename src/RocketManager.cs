@@ -120,10 +120,10 @@ public class RocketManager : MonoBehaviour, XPLevelManager.XPChangeListener
     //Define what the rocket looks like acording to the save data
     private void LoadRocket()
     {
-        m_currentBuildPartMaxID = GameSaveManager.Singleton.GetInt(c_saveString, -1);
+        int savedBuildPartMaxID = GameSaveManager.Singleton.GetInt(c_saveString, -1);
         // Each built part reports back through OnBuildPartOfShip with onload set, which raises the
-        // built ID and shows the next part.
-        for (int i = 0; i <= m_currentBuildPartMaxID; ++i)
+        // built ID and shows the next part; so the saved ID, not the raised one, bounds the loop.
+        for (int i = 0; i <= savedBuildPartMaxID; ++i)
         {
             m_rocketParts[i].BuildPart(true);
         }
@@ -153,6 +153,13 @@ public class RocketManager : MonoBehaviour, XPLevelManager.XPChangeListener
 
     private void Update()
     {
+        // A last part counted built on load (the game closed during its animation) has no
+        // countdown yet; it ends its build here once the time is synced, which starts it.
+        if (m_launchProgress == LaunchProgress.None && m_currentBuildPartMaxID + 1 >= m_rocketParts.Length && TimeManagerTD.Singleton.IsTimeSyncedWithServer)
+        {
+            OnBuildPartOfShip(m_currentBuildPartMaxID);
+        }
+
         if (m_launchProgress == LaunchProgress.LaunchLocked) //can be just a Coroutine
         {
             // The countdown waits for server time so that changing the device clock does not

@@ -163,6 +163,7 @@ public class RocketPart : MonoBehaviour
         if (!m_build)
         {
             m_rocketPartBuildButton.gameObject.SetActive(false);
+            m_buttonDescription.gameObject.SetActive(false);
             m_rocketPartImage.gameObject.SetActive(true);
             if (m_rocketPartOptionalImage != null)
             {

@@ -113,18 +113,18 @@ public class XPLevelManager : MonoBehaviour, ResourceManager.ResourceManagerList
         if (GetLevelForXP(oldXP) < GetLevelForXP(newXP)) {
             PlayerAnalyticsManager.Singleton.OnPlayerLvlUp(GetLevelForXP(newXP));
 
-            //player has gained at least level, unlocking things from said level
-            if (GetLevelForXP(newXP) <= m_levelUnlockData.Length) {
-                for (int i = 0; i < m_levelUnlockData[GetLevelForXP(newXP) - 1].rabbitsUnlocked.Length; i++) {
-                    m_unlockedRabbits.Add(m_levelUnlockData[GetLevelForXP(newXP) - 1].rabbitsUnlocked[i]);
+            //player has gained at least level, unlocking things from every level gained, in order
+            for (int lvl = GetLevelForXP(oldXP) + 1; lvl <= GetLevelForXP(newXP) && lvl <= m_levelUnlockData.Length; lvl++) {
+                for (int i = 0; i < m_levelUnlockData[lvl - 1].rabbitsUnlocked.Length; i++) {
+                    m_unlockedRabbits.Add(m_levelUnlockData[lvl - 1].rabbitsUnlocked[i]);
                 }
-                for (int i = 0; i < m_levelUnlockData[GetLevelForXP(newXP) - 1].floorsUnlocked.Length; i++) {
-                    m_unlockedFloors.Add(m_levelUnlockData[GetLevelForXP(newXP) - 1].floorsUnlocked[i]);
+                for (int i = 0; i < m_levelUnlockData[lvl - 1].floorsUnlocked.Length; i++) {
+                    m_unlockedFloors.Add(m_levelUnlockData[lvl - 1].floorsUnlocked[i]);
                 }
-                for (int i = 0; i < m_levelUnlockData[GetLevelForXP(newXP) - 1].resourcesUnlocked.Length; i++) {
-                    m_unlockedResources.Add(m_levelUnlockData[GetLevelForXP(newXP) - 1].resourcesUnlocked[i]);
+                for (int i = 0; i < m_levelUnlockData[lvl - 1].resourcesUnlocked.Length; i++) {
+                    m_unlockedResources.Add(m_levelUnlockData[lvl - 1].resourcesUnlocked[i]);
                 }
-                m_unlockedResidentialFloors += m_levelUnlockData[GetLevelForXP(newXP) - 1].residentialFloorsNumberUnlocked;
+                m_unlockedResidentialFloors += m_levelUnlockData[lvl - 1].residentialFloorsNumberUnlocked;
             }
         }
 
