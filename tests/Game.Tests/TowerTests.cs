@@ -7,14 +7,19 @@ using Xunit;
 /// <summary>
 /// The tower scene's floor and resource jobs (T1-T6, T19, T21-T23, T26), then the rules they rest
 /// on. Each test is a returning player (the first-run intro has chosen an assistant) with the game
-/// server stand-in answering the time.
+/// server stand-in answering the time. Other tower tests reuse its player and helpers.
 /// </summary>
 public class TowerTests : IDisposable
 {
-    readonly GameServer m_server = new GameServer();
-    readonly World m_world;
+    internal readonly GameServer m_server = new GameServer();
+    internal readonly World m_world;
 
-    public TowerTests()
+    public TowerTests() : this(true)
+    {
+    }
+
+    /// <summary>A returning player (assistant chosen, first tutorial seen), or a first run.</summary>
+    internal TowerTests(bool returning)
     {
         TcpListener l = new TcpListener(IPAddress.Loopback, 0);
         l.Start();
@@ -23,8 +28,12 @@ public class TowerTests : IDisposable
         TimeManagerTD.ServerAddress = "http://127.0.0.1:" + port + "/";
         m_server.Start(port);
         m_world = new World();
-        GameSaveManager.Singleton.SetInt(RabbitAssistant.c_RabbitAssistantSavePrefix, 1);
-        GameSaveManager.Singleton.Resave();
+        if (returning)
+        {
+            GameSaveManager.Singleton.SetInt(RabbitAssistant.c_RabbitAssistantSavePrefix, 1);
+            GameSaveManager.Singleton.SetInt("MomTutorialShown_FirstSessionEver", 1);
+            GameSaveManager.Singleton.Resave();
+        }
         m_world.Load(Program.c_firstScene);
         m_world.Run("wait 1.5");
     }
@@ -35,13 +44,13 @@ public class TowerTests : IDisposable
         m_server.Stop();
     }
 
-    static int Amount(ResourceManager.ResourcesTypes tpe)
+    internal static int Amount(ResourceManager.ResourcesTypes tpe)
     {
         return ResourceManager.Singleton.GetResourceAmount(tpe);
     }
 
-    static int Coins { get { return Amount(ResourceManager.ResourcesTypes.Coins); } }
-    static int Gems { get { return Amount(ResourceManager.ResourcesTypes.Gems); } }
+    internal static int Coins { get { return Amount(ResourceManager.ResourcesTypes.Coins); } }
+    internal static int Gems { get { return Amount(ResourceManager.ResourcesTypes.Gems); } }
 
     static TowerFloorHolder Holder(TowerManager.BuildingType building, int floorId)
     {
@@ -51,26 +60,26 @@ public class TowerTests : IDisposable
         return null;
     }
 
-    string Run(params string[] lines)
+    internal string Run(params string[] lines)
     {
         return m_world.Run(lines);
     }
 
-    void Restart()
+    internal void Restart()
     {
         m_world.Restart(Program.c_firstScene);
         Run("wait 1.5");
     }
 
     // T26's taps: the bags, the wall, the furniture, then the level-up award.
-    void DecorateSalesDept()
+    internal void DecorateSalesDept()
     {
         Run("tap Bag1", "tap Bag2", "drag DecorateSalesDeptMinigameFloor(Clone)/Paint 40 0", "wait 1",
             "tap DecorateButton(Clone)", "tap DecorateButton(Clone)[1]", "wait 1.5", "tap UI/LevelUp/Claim", "wait 1");
     }
 
     // T1's steps for the next home: swipes, the timed build waited out, the wall, the furniture.
-    void BuildHome()
+    internal void BuildHome()
     {
         Run("tap ResidentialBuilding/Roof/Build", "drag ConstructionMinigameFloor(Clone) 140 0",
             "drag ConstructionMinigameFloor(Clone) -140 0", "wait 6.5", "tap StartDecorating",
