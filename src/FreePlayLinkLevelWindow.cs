@@ -149,6 +149,9 @@ public class FreePlayLinkLevelWindow : MonoBehaviour, TDClickManager.BackListner
 			var reward = GetEnergyReward(lvl);
 			CampaignManager.Singleton.AddStaminaCharges(reward, andStoreTime: true);
 			lvl.OnBarrierCompleted();
+			// Map buttons are refreshed so the barrier shows as finished and the next level opens.
+			if(!wasWon)
+				FreePlayScreenLogic.Singleton.OnBarrierUnlocked();
 		}
 
 		HideInternal();

@@ -14,13 +14,16 @@ public class ShopPopup : MonoBehaviour, PopupWindow.Listner, IAPManager.Listner
 
     /// <summary>
     /// A product on sale: its purchase id (an IAPManager consumable's userFriendlyId) and what it
-    /// grants.
+    /// grants: energy at once, and powerups each day for some days (the map grants them as the
+    /// daily purchase bonus).
     /// </summary>
     [Serializable]
     public class ShopProduct
     {
         public string m_productId = string.Empty;
         public int m_energy;
+        public int m_powerupsPerDay;
+        public int m_days;
     }
 
     public PopupWindow m_window;
@@ -63,6 +66,10 @@ public class ShopPopup : MonoBehaviour, PopupWindow.Listner, IAPManager.Listner
             if (m_products[i].m_productId == userFriendlyId)
             {
                 CampaignManager.Singleton.AddStaminaCharges(m_products[i].m_energy, true);
+                if (m_products[i].m_days > 0)
+                {
+                    PowerupsManager.Singleton.AddPowerupSubscription(m_products[i].m_powerupsPerDay, m_products[i].m_days);
+                }
             }
         }
 

@@ -19,7 +19,7 @@ public class BoardTests
     }
 
     /// <summary>A finger on the ball in that cell, then time for the board to settle.</summary>
-    static void TapCell(World world, int x, int z, float wait = 3f)
+    internal static void TapCell(World world, int x, int z, float wait = 3f)
     {
         Vector3 pos = Camera.main.WorldToScreenPoint(GameBoard.Singleton.OrderedBalls[x, z].transform.position);
         Touchscreen.Release(Touchscreen.Press(new Vector2(pos.x, pos.y)));
