@@ -8,9 +8,9 @@ using Xunit;
 /// <summary>The menu scene: from the tower to the map, its levels and barriers, the shop, the ad offer, options, the message, the time window.</summary>
 public class MenuTests : IDisposable
 {
-    readonly GameServer m_server = new GameServer();
     readonly int m_port;
     readonly World m_world = new World();
+    GameServer m_server;
 
     public MenuTests()
     {
@@ -19,19 +19,26 @@ public class MenuTests : IDisposable
         m_port = ((IPEndPoint)l.LocalEndpoint).Port;
         l.Stop();
         TimeManagerTD.ServerAddress = "http://127.0.0.1:" + m_port + "/";
+        GameSaveManager.Singleton.SetInt("AssistantSavePrefix", (int)RabbitAssistant.AssistantType.Assistant1);
     }
 
     public void Dispose()
     {
         m_world.Dispose();
-        m_server.Stop();
+        if (m_server != null)
+            m_server.Stop();
     }
 
-    /// <summary>A player past the first run, in the tower, with the server's time; then on the map, its message read.</summary>
+    void StartServer()
+    {
+        m_server = new GameServer();
+        m_server.Start(m_port);
+    }
+
+    /// <summary>A player past the first run, in the tower with the server's time, goes to the map and reads its message.</summary>
     World OnTheMap()
     {
-        m_server.Start(m_port);
-        GameSaveManager.Singleton.SetInt("AssistantSavePrefix", (int)RabbitAssistant.AssistantType.Assistant1);
+        StartServer();
         m_world.Load(Program.c_firstScene);
         m_world.Run("wait 1", "tap HUD/Buttons/Map", "wait 2", "tap Windows/ClientMessage/Panel/Close");
         return m_world;
@@ -153,5 +160,93 @@ public class MenuTests : IDisposable
         Assert.Equal(crystals + 20, companions.NumCrystals);
         Assert.Equal(14, campaign.NumStaminaCharges);
         world.NoErrors();
+    }
+
+    [Fact]
+    public void AnUnpaidPurchaseGrantsNothingAndAPaidOneGrantsItsProduct()
+    {
+        World world = OnTheMap();
+        world.Run("tap Screens/FreePlay/Bar/Shop", "tap Windows/Shop/Window/Energy5");
+        Assert.Contains("The payment was declined.", world.Run("show Windows/Confirmation"));
+        world.Run("tap Windows/Confirmation/OKOnly");
+        Assert.Contains("\"5\"", Energy(world));
+
+        StandInStore.PayNextPurchase();
+        world.Run("tap Windows/Shop/Window/Energy5");
+        Assert.Contains("Thank you", world.Run("show Windows/Confirmation"));
+        world.Run("tap Windows/Confirmation/OKOnly", "tap Windows/Shop/Window/Energy5", "tap Windows/Confirmation/OKOnly");
+        Assert.Contains("\"10\"", Energy(world));
+
+        // A week of powerups: the map grants the first day's as the purchase bonus when it shows next.
+        StandInStore.PayNextPurchase();
+        world.Run("tap Windows/Shop/Window/PowerupsWeek", "tap Windows/Confirmation/OKOnly", "tap Windows/Shop/Window/Close");
+        world.Run("tap Screens/FreePlay/Bar/Tower", "wait 1", "tap HUD/Buttons/Map", "wait 2");
+        Assert.Contains("Your daily purchase bonus", world.Run("show Windows/PowerupRecieved"));
+        world.NoErrors();
+    }
+
+    [Fact]
+    public void TheAdOfferGrantsItsEnergyOnceTheAdIsWatched()
+    {
+        WinLevels(1, 1);
+        CampaignManager.Singleton.SubtractStaminaCharge();
+        World world = OnTheMap();
+        world.Run("wait 2");
+        Assert.Contains("Watch [button]", world.Run("show Screens/FreePlay/Ad"));
+        world.Run("tap Screens/FreePlay/Ad/Offer/Watch", "tap Screens/FreePlay/Ad/Offer/Watch", "wait 3");
+        Assert.Equal(4 + 2, CampaignManager.Singleton.NumStaminaCharges);
+        Assert.DoesNotContain("Watch", world.Run("show Screens/FreePlay/Ad"));
+        world.NoErrors();
+    }
+
+    [Fact]
+    public void OptionsTurnTheSoundOffAndBackOnTheMapAsksToQuit()
+    {
+        World world = OnTheMap();
+        world.Run("tap Screens/FreePlay/Bar/Options", "tap Windows/Options/Window/Sounds");
+        Assert.False(GameSoundManager.Singleton.IsSoundOn());
+        Assert.Contains("Off", world.Run("show Windows/Options/Window/Sounds"));
+        world.Run("tap Windows/Options/Window/Close", "key Escape");
+        Assert.Contains("Quit the game?", world.Run("show Windows/Confirmation"));
+        world.Run("tap Windows/Confirmation/Cancel");
+        Assert.False(Player.QuitRequested);
+        world.Run("key Escape", "tap Windows/Confirmation/OK");
+        Assert.True(Player.QuitRequested);
+        world.NoErrors();
+    }
+
+    [Fact]
+    public void TheServersMessageShowsOnEnteringTheMapOnceADay()
+    {
+        StartServer();
+        m_world.Load(Program.c_firstScene);
+        m_world.Run("wait 1", "tap HUD/Buttons/Map", "wait 2");
+        string popup = m_world.Run("show Windows/ClientMessage");
+        Assert.Contains("Header \"News\"", popup);
+        Assert.Contains("The Spring Cup is on", popup);
+        m_world.Run("tap Windows/ClientMessage/Panel/Close", "tap Screens/FreePlay/Bar/Tower", "wait 1", "tap HUD/Buttons/Map", "wait 2");
+        Assert.DoesNotContain("Panel", m_world.Run("show Windows/ClientMessage"));
+        m_world.NoErrors();
+    }
+
+    [Fact]
+    public void WithoutTheServersTimeTheMapWaitsOffersARetryAndGoesOnOnceItAnswers()
+    {
+        m_world.Run("scene MenuScene", "wait 1");
+        Assert.Contains("Sync in progress", m_world.Run("show TimeSynchroManager"));
+        Assert.True(TimeManagerTD.Singleton.IsGamePaused());
+        m_world.Run("tap L0/LevelBtn(Clone)/Unlocked", "tap Windows/Level/Window/Play");
+        Assert.Contains("Waiting for the server time", m_world.Run("show Windows/Confirmation"));
+        Assert.Equal(5, CampaignManager.Singleton.NumStaminaCharges);
+
+        m_world.Run("wait 5");
+        Assert.Contains("Check Your internet connection!", m_world.Run("show TimeSynchroManager"));
+        m_world.Run("tap TimeSynchroManager/Window/Retry", "wait 0.1");
+        Assert.Contains("Sync in progress", m_world.Run("show TimeSynchroManager"));
+        StartServer();
+        m_world.Run("wait 4");
+        Assert.DoesNotContain("Window", m_world.Run("show TimeSynchroManager"));
+        Assert.False(TimeManagerTD.Singleton.IsGamePaused());
+        m_world.NoErrors();
     }
 }
