@@ -5,7 +5,7 @@ using Xunit;
 
 public class ClockTests
 {
-    static int FreePort()
+    internal static int FreePort()
     {
         TcpListener l = new TcpListener(IPAddress.Loopback, 0);
         l.Start();

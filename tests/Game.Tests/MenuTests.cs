@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine.Purchasing;
 using UnityEngine.StandIn;
 using Xunit;
@@ -14,10 +12,7 @@ public class MenuTests : IDisposable
 
     public MenuTests()
     {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        m_port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
+        m_port = ClockTests.FreePort();
         TimeManagerTD.ServerAddress = "http://127.0.0.1:" + m_port + "/";
         GameSaveManager.Singleton.SetInt("AssistantSavePrefix", (int)RabbitAssistant.AssistantType.Assistant1);
     }
