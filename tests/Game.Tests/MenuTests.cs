@@ -176,7 +176,7 @@ public class MenuTests : IDisposable
         StandInStore.PayNextPurchase();
         world.Run("tap Windows/Shop/Window/PowerupsWeek", "tap Windows/Confirmation/OKOnly", "tap Windows/Shop/Window/Close");
         world.Run("tap Screens/FreePlay/Bar/Tower", "wait 1", "tap HUD/Buttons/Map", "wait 2");
-        Assert.Contains("Your daily purchase bonus", world.Run("show Windows/PowerupRecieved"));
+        Assert.Contains("Your daily purchase bonus", world.Run("show ContestWindows/PowerupRecieved"));
         world.NoErrors();
     }
 
