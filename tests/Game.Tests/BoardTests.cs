@@ -148,10 +148,10 @@ public class BoardTests
                 TapCell(world, 6, 6);
             world.Run("wait 2");
             Assert.True(GameBoard.Singleton.OrderedBalls[0, 1].IsFrozen());
-            PowerupsManager.Singleton.AddPowerup(2, 1);
+            int extraMoves = PowerupsManager.Singleton.GetPowerupAmount(2);
             world.Run("tap Windows/SecondChance/PlayOn");
             Assert.Contains("Moves \"5\"", world.Run("show HUD/Moves"));
-            Assert.Equal(0, PowerupsManager.Singleton.GetPowerupAmount(2));
+            Assert.Equal(extraMoves - 1, PowerupsManager.Singleton.GetPowerupAmount(2));
             Assert.False(TDLevelManager.m_Singleton.LevelFinished);
 
             for (int i = 0; i < 5; i++)
