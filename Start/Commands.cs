@@ -3,6 +3,7 @@
 //   the end of a path will do)
 //   tap PATH          a Button's onClick, else a touch at the object's position (the game's click manager)
 //   drag PATH DX DY   the object's drag handlers (OnBeginDrag/OnDrag/OnEndDrag), else a touch dragged by DX, DY pixels
+//   hold PATH SECONDS a touch kept down on the object for that long, then lifted
 //   key NAME          a key press (Escape is the phone's Back key)
 //   wait SECONDS      runs frames for that much game time
 //   scene NAME        loads a scene
@@ -46,6 +47,14 @@ public class Commands
                 }
                 Drag(string.Join(" ", parts, 1, parts.Length - 3), F(parts[parts.Length - 2]), F(parts[parts.Length - 1]));
                 break;
+            case "hold":
+                if (parts.Length < 3)
+                {
+                    m_out.WriteLine("usage: hold PATH SECONDS");
+                    break;
+                }
+                Hold(string.Join(" ", parts, 1, parts.Length - 2), F(parts[parts.Length - 1]));
+                break;
             case "key":
                 Touchscreen.PressKey(Touchscreen.KeyByName(arg));
                 Settle();
@@ -63,7 +72,7 @@ public class Commands
             case "quit":
                 return false;
             default:
-                m_out.WriteLine("unknown command '" + parts[0] + "' (tap, drag, key, wait, scene, show, quit)");
+                m_out.WriteLine("unknown command '" + parts[0] + "' (tap, drag, hold, key, wait, scene, show, quit)");
                 break;
         }
         return !Player.QuitRequested;
@@ -122,6 +131,17 @@ public class Commands
             return;
         }
         int finger = Touchscreen.Press(ScreenPos(go));
+        Touchscreen.Release(finger);
+        Settle();
+    }
+
+    public void Hold(string path, float seconds)
+    {
+        GameObject go = Find(path);
+        if (go == null)
+            return;
+        int finger = Touchscreen.Press(ScreenPos(go));
+        Player.RunSeconds(seconds);
         Touchscreen.Release(finger);
         Settle();
     }
