@@ -80,6 +80,17 @@ public class CollectableResource : MonoBehaviour {
         GameSaveManager.Singleton.SetString(prefix + "_listner", CollectedListnerId);
     }
 
+    /// <summary>
+    /// A workplace whose floor moved takes its waiting pickup along; true when this one was its.
+    /// </summary>
+    public bool ChangeListnerId(string oldId, string newId, ResourceManager.ResourcesTypes resourceType) {
+        if (CollectedListnerId != oldId || m_resourceType != resourceType) {
+            return false;
+        }
+        CollectedListnerId = newId;
+        return true;
+    }
+
 	public static CollectableResource CreateNewCollectableResource() {
         GameObject inst         = Instantiate(Resources.Load("CollectableResource")) as GameObject;
         return inst.GetComponent<CollectableResource>();

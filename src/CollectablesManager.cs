@@ -121,6 +121,22 @@ public class CollectablesManager : MonoBehaviour
         GameSaveManager.Singleton.Resave();
     }
 
+    /// <summary>
+    /// After a floor move, a workplace's waiting collectables take its new id, saved in their
+    /// slots.
+    /// </summary>
+    public void ChangeListnerId(string oldId, string newId, ResourceManager.ResourcesTypes resourceType)
+    {
+        for (int i = 0; i < m_collectables.Count; ++i)
+        {
+            if (m_collectables[i].ChangeListnerId(oldId, newId, resourceType))
+            {
+                m_collectables[i].Resave(c_collectable_save_prefix + i);
+            }
+        }
+        GameSaveManager.Singleton.Resave();
+    }
+
     public void AddCollectedResourceListner(CollectedResourceListner listner)
     {
         m_listners.Add(listner);

@@ -48,6 +48,12 @@ public class FitShapePart : MonoBehaviour
     // ShapeButtonPressed
     public void OnShapePressed(bool autoPressed = false)
     {
+        // A tap while the level slides in is ignored, so the part stays live and shows no fail
+        // mark.
+        if (!autoPressed && m_fitShapeMinigameWidnow.IsLevelAnimating)
+        {
+            return;
+        }
         // Disabled before the window is asked, so a second tap on the same part cannot count
         // twice, whatever the answer.
         m_shapeButton.interactable = false;

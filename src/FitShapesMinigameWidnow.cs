@@ -232,6 +232,14 @@ public class FitShapesMinigameWidnow : MinigameWindow
         m_partToFit.ShowNewPartToFit(m_fitShapeParts[m_shapesOrderInLevel[m_currentShapeNrInLevel]].GetFilledShape, noAnimation);
     }
 
+    /// <summary>
+    /// True while a new level slides in; parts ignore taps until it is in place.
+    /// </summary>
+    public bool IsLevelAnimating
+    {
+        get { return m_animationCoroutine != null; }
+    }
+
     // Returns succes or failure
     public bool OnShapePressed(int partIndex, bool noAnimation = false)
     {
@@ -241,11 +249,9 @@ public class FitShapesMinigameWidnow : MinigameWindow
             m_timeRunning = true;
         }
 
-        // The timer is started before this check, so a rejected tap during animation still starts
-        // the countdown.
+        // Parts ignore taps during the slide-in (FitShapePart), so none is rejected here.
         if (m_animationCoroutine != null)
         {
-            // Returning false makes the part show its fail mark, though no level is lost here.
             return false;
         }
 

@@ -124,7 +124,7 @@ public class MinigameRewardScreenButton : MonoBehaviour
         yield return new WaitForSeconds(1.5f);
 
         // Tap to continue;
-        m_tapToContiune.gameObject.SetActive(false);
+        m_tapToContiune.gameObject.SetActive(true);
 
         // Once null, a tap on the screen is allowed to close the minigame.
         m_showMinigameRewardsScreenCoroutine = null;

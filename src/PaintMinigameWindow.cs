@@ -57,8 +57,10 @@ public class PaintMinigameWindow : MinigameWindow
         m_minigameRewardScreen.gameObject.SetActive(false);
 
         m_minigameHud.Initialize(m_maxTimeOfGame, m_pointsForDoubleRabbitBonus);
-        // Levels start at 1, so the score (level - 1) counts the levels cleared.
+        // Levels start at 1, so the score (level - 1) counts the levels cleared; a new game starts
+        // from no points.
         m_currentLvl = 1;
+        m_points = 0;
         // With no animation, the first grid is built straight at the play position in holder 2,
         // and holder 1 is pushed 600 to the right.
         GenerateLevel(true);

@@ -107,6 +107,19 @@ public class ProductionFloor : TowerFloor
         }
     }
     
+    /// <summary>
+    /// The workplaces take the moved floor's ID and keys, as InitializeFloor gives them, before the
+    /// floor saves them there.
+    /// </summary>
+    public override void UpdateFloorToNewPosition(int newFloorID)
+    {
+        for (int i = 0; i < m_workplaces.Length; i++)
+        {
+            m_workplaces[i].UpdateWorkplaceToNewPosition(newFloorID, "Floor_" + newFloorID.ToString() + "_workplace" + i);
+        }
+        base.UpdateFloorToNewPosition(newFloorID);
+    }
+
     public override void OnUpgradeBeforeDestroy()
     {
         // Workplaces get the upgrade notice before the base floor handles it.

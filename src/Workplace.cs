@@ -93,6 +93,21 @@ public class Workplace : MonoBehaviour, CollectablesManager.CollectedResourceLis
 		m_numberOfCollectablesReadyToCollect = GameSaveManager.Singleton.GetInt ( m_savePrefix, 0 );
 	}
 
+	/// <summary>
+	/// After a floor move: the new floor ID and keys; the "new" mark, a waiting collectable and the
+	/// worker here (the button is hidden while one is) follow to them.
+	/// </summary>
+	public void UpdateWorkplaceToNewPosition ( int floorID, string newSavePrefix ) {
+		string oldListnerId = GetListnerId ();
+		m_floorID = floorID;
+		m_savePrefix = newSavePrefix;
+		GameSaveManager.Singleton.SetInt ( m_savePrefix + "newImage", m_newImage.gameObject.activeSelf ? -1 : 1 );
+		CollectablesManager.Singleton.ChangeListnerId ( oldListnerId, GetListnerId (), m_productionOutputType );
+		if ( m_rabbitController != null && !m_workplaceButton.gameObject.activeSelf ) {
+			m_rabbitController.MoveRabbitToWorkplace ( m_placeForRabbit, this, m_workplaceID, m_floorID );
+		}
+	}
+
 	public void SaveWorkplace () {
 		GameSaveManager.Singleton.SetInt ( m_savePrefix, m_numberOfCollectablesReadyToCollect );
 		GameSaveManager.Singleton.Resave ();
