@@ -131,6 +131,7 @@ public class CollectableResource : MonoBehaviour {
             // is saved for another attempt.
             ResourceManagerVisual.Singleton.VisualizeEarn(gameObject, ResourceManagerVisual.Singleton.GetTargetCollectPosition(m_resourceType), m_resourceType, m_resourceAmount - leftOverResource);
             m_resourceAmount        = leftOverResource;
+            UpdateVisualization();
             CollectablesManager.Singleton.ResaveCollectable(this);
         } else {
             SharedSoundsManager.Singleton.PlaySound(SharedSoundsManager.ESounds.RabbitStorageFull);

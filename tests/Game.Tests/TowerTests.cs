@@ -12,7 +12,7 @@ using Xunit;
 public class TowerTests : IDisposable
 {
     readonly GameServer m_server = new GameServer();
-    readonly World m_world;
+    internal readonly World m_world;
 
     public TowerTests()
     {
@@ -35,7 +35,7 @@ public class TowerTests : IDisposable
         m_server.Stop();
     }
 
-    static int Amount(ResourceManager.ResourcesTypes tpe)
+    internal static int Amount(ResourceManager.ResourcesTypes tpe)
     {
         return ResourceManager.Singleton.GetResourceAmount(tpe);
     }
@@ -51,26 +51,26 @@ public class TowerTests : IDisposable
         return null;
     }
 
-    string Run(params string[] lines)
+    internal string Run(params string[] lines)
     {
         return m_world.Run(lines);
     }
 
-    void Restart()
+    internal void Restart()
     {
         m_world.Restart(Program.c_firstScene);
         Run("wait 1.5");
     }
 
     // T26's taps: the bags, the wall, the furniture, then the level-up award.
-    void DecorateSalesDept()
+    internal void DecorateSalesDept()
     {
         Run("tap Bag1", "tap Bag2", "drag DecorateSalesDeptMinigameFloor(Clone)/Paint 40 0", "wait 1",
             "tap DecorateButton(Clone)", "tap DecorateButton(Clone)[1]", "wait 1.5", "tap UI/LevelUp/Claim", "wait 1");
     }
 
     // T1's steps for the next home: swipes, the timed build waited out, the wall, the furniture.
-    void BuildHome()
+    internal void BuildHome()
     {
         Run("tap ResidentialBuilding/Roof/Build", "drag ConstructionMinigameFloor(Clone) 140 0",
             "drag ConstructionMinigameFloor(Clone) -140 0", "wait 6.5", "tap StartDecorating",
