@@ -1,10 +1,11 @@
 // The start's typed commands, one a line, the stand-in of a touch screen and a display:
 //   (PATH: names from a root, Root/Child/...; Name[k] is the k-th later sibling of that name;
 //   the end of a path will do)
-//   tap PATH          a Button's onClick, else a touch at the object's position (the game's click manager)
+//   tap PATH          a Button's onClick, a Toggle flips, else a touch at the object's position (the game's click manager)
 //   drag PATH DX DY   the object's drag handlers (OnBeginDrag/OnDrag/OnEndDrag), else a touch dragged by DX, DY pixels
 //   hold PATH SECONDS a touch kept down on the object for that long, then lifted
 //   key NAME          a key press (Escape is the phone's Back key)
+//   type PATH TEXT    types TEXT into the input field at PATH (the phone's keyboard)
 //   wait SECONDS      runs frames for that much game time
 //   scene NAME        loads a scene
 //   show [PATH]       prints the active objects under PATH with their texts, sprites and button states
@@ -59,6 +60,14 @@ public class Commands
                 Touchscreen.PressKey(Touchscreen.KeyByName(arg));
                 Settle();
                 break;
+            case "type":
+                if (parts.Length < 2)
+                {
+                    m_out.WriteLine("usage: type PATH TEXT");
+                    break;
+                }
+                Type(parts[1], arg.Substring(parts[1].Length).Trim());
+                break;
             case "wait":
                 Player.RunSeconds(F(arg));
                 break;
@@ -72,7 +81,7 @@ public class Commands
             case "quit":
                 return false;
             default:
-                m_out.WriteLine("unknown command '" + parts[0] + "' (tap, drag, hold, key, wait, scene, show, quit)");
+                m_out.WriteLine("unknown command '" + parts[0] + "' (tap, drag, hold, key, type, wait, scene, show, quit)");
                 break;
         }
         return !Player.QuitRequested;
@@ -130,6 +139,13 @@ public class Commands
             Player.Frame();
             return;
         }
+        Toggle toggle = go.GetComponent<Toggle>();
+        if (toggle != null && toggle.enabled && toggle.interactable)
+        {
+            toggle.isOn = !toggle.isOn;
+            Player.Frame();
+            return;
+        }
         int finger = Touchscreen.Press(ScreenPos(go));
         Touchscreen.Release(finger);
         Settle();
@@ -144,6 +160,21 @@ public class Commands
         Player.RunSeconds(seconds);
         Touchscreen.Release(finger);
         Settle();
+    }
+
+    public void Type(string path, string text)
+    {
+        GameObject go = Find(path);
+        if (go == null)
+            return;
+        InputField input = go.GetComponent<InputField>();
+        if (input == null || !input.interactable)
+        {
+            m_out.WriteLine("'" + path + "' is no input field one can type in");
+            return;
+        }
+        input.text = text;
+        Player.Frame();
     }
 
     static bool CallHandler(GameObject go, string method, PointerEventData data)
@@ -222,7 +253,7 @@ public class Commands
             line += " \"" + text.text.Replace("\n", "\\n") + "\"";
         Image image = go.GetComponent<Image>();
         if (image != null && image.enabled && image.sprite != null)
-            line += " image=" + image.sprite.name;
+            line += " image=" + (image.sprite.name.Length == 0 && image.sprite.texture != null ? "<picture " + image.sprite.texture.width + "x" + image.sprite.texture.height + ">" : image.sprite.name);
         SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
         if (sr != null && sr.enabled && sr.sprite != null)
             line += " sprite=" + sr.sprite.name;
