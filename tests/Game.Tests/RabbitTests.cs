@@ -281,7 +281,7 @@ public class RabbitTests : IDisposable
     }
 
     [Fact]
-    public void T13TheRabbitsCardShowsItsNameLevelSkillsAndNoPrice()
+    public void T13TheRabbitsCardShowsItsNameLevelSkillsAndTheHomeItsKind()
     {
         BuyRabbit();
         RabbitSkillsController skills = Rabbit.GetSkillsController();
@@ -291,6 +291,10 @@ public class RabbitTests : IDisposable
         Assert.Contains("Level \"1\"", card);
         Assert.Contains("Skill1 image=" + ResourceManager.Singleton.GetResourceSprite(skills.GetRabbitSkillType(0)).name, card);
         Assert.DoesNotContain("Buy", card);
+        // The home's details name the rabbit's kind.
+        Run("tap UI/RabbitInfo/Close", "tap ResidentialBuilding/TowerFloorHolder(Clone)/DetailsButton");
+        string kind = RabbitDataManager.Singleton.GetRabbitData(Rabbit.GetRabbitType()).m_rabbitNameLocalizedID;
+        Assert.Contains("Kind \"" + LocalizationSystem.m_Singleton.GetLocalizedString(kind) + "\"", Run("show UI/ResidentialFloorDetails/Rabbit"));
         m_tower.m_world.NoErrors();
     }
 
