@@ -31,7 +31,7 @@ public class EnergyDrinksMinigameButton : MonoBehaviour
 	{
 		if (!m_energyDrinksMinigameWindow.OnEnergyDrinkMinigameButtonPressed(m_typeID))
 		{
-			// The fail image is never hidden again here; only Instantiate hides it.
+			// Shown while the buttons are locked after the wrong press.
 			m_failImage.gameObject.SetActive(true);
 		}
 	}
@@ -39,5 +39,10 @@ public class EnergyDrinksMinigameButton : MonoBehaviour
     public void SetButtonIneractable(bool intera)
     {
         m_energyDrinksMinigameButton.interactable = intera;
+        // The fail mark goes when the buttons come back after a wrong press.
+        if (intera)
+        {
+            m_failImage.gameObject.SetActive(false);
+        }
     }
 }

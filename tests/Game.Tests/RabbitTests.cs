@@ -207,10 +207,16 @@ public class RabbitTests : IDisposable
     }
 
     [Fact]
-    public void T9cEnergyDrinksForTravelTicketsScoreEachFilledBottle()
+    public void T9cEnergyDrinksForTravelTicketsScoreEachFilledBottleAndNotAWrongFruit()
     {
         BuyRabbit();
         Work("TravelTicketsFloor", "EnergyDrinksMinigame");
+        // A wrong fruit marks its button until the buttons come back.
+        string front = Match(Run("show UI/EnergyDrinksMinigame/Belt"), "Fruit\\(Clone\\) image=(\\w+)");
+        Run("tap UI/EnergyDrinksMinigame/Buttons/" + (front == "apple" ? "Orange" : "Apple"));
+        Assert.Contains("Fail image=fail", Run("show UI/EnergyDrinksMinigame/Buttons"));
+        Run("wait 0.6");
+        Assert.DoesNotContain("Fail", Run("show UI/EnergyDrinksMinigame/Buttons"));
         PressFrontFruit();
         PressFrontFruit();
         Assert.Contains("Points \"1\"", Run("show UI/EnergyDrinksMinigame/Hud"));
