@@ -7,14 +7,19 @@ using Xunit;
 /// <summary>
 /// The tower scene's floor and resource jobs (T1-T6, T19, T21-T23, T26), then the rules they rest
 /// on. Each test is a returning player (the first-run intro has chosen an assistant) with the game
-/// server stand-in answering the time.
+/// server stand-in answering the time. Other tower tests reuse its player and helpers.
 /// </summary>
 public class TowerTests : IDisposable
 {
-    readonly GameServer m_server = new GameServer();
+    internal readonly GameServer m_server = new GameServer();
     internal readonly World m_world;
 
-    public TowerTests()
+    public TowerTests() : this(true)
+    {
+    }
+
+    /// <summary>A returning player (assistant chosen, first tutorial seen), or a first run.</summary>
+    internal TowerTests(bool returning)
     {
         TcpListener l = new TcpListener(IPAddress.Loopback, 0);
         l.Start();
@@ -23,8 +28,12 @@ public class TowerTests : IDisposable
         TimeManagerTD.ServerAddress = "http://127.0.0.1:" + port + "/";
         m_server.Start(port);
         m_world = new World();
-        GameSaveManager.Singleton.SetInt(RabbitAssistant.c_RabbitAssistantSavePrefix, 1);
-        GameSaveManager.Singleton.Resave();
+        if (returning)
+        {
+            GameSaveManager.Singleton.SetInt(RabbitAssistant.c_RabbitAssistantSavePrefix, 1);
+            GameSaveManager.Singleton.SetInt("MomTutorialShown_FirstSessionEver", 1);
+            GameSaveManager.Singleton.Resave();
+        }
         m_world.Load(Program.c_firstScene);
         m_world.Run("wait 1.5");
     }
@@ -40,8 +49,8 @@ public class TowerTests : IDisposable
         return ResourceManager.Singleton.GetResourceAmount(tpe);
     }
 
-    static int Coins { get { return Amount(ResourceManager.ResourcesTypes.Coins); } }
-    static int Gems { get { return Amount(ResourceManager.ResourcesTypes.Gems); } }
+    internal static int Coins { get { return Amount(ResourceManager.ResourcesTypes.Coins); } }
+    internal static int Gems { get { return Amount(ResourceManager.ResourcesTypes.Gems); } }
 
     static TowerFloorHolder Holder(TowerManager.BuildingType building, int floorId)
     {
