@@ -80,6 +80,17 @@ public class CollectableResource : MonoBehaviour {
         GameSaveManager.Singleton.SetString(prefix + "_listner", CollectedListnerId);
     }
 
+    /// <summary>
+    /// A workplace whose floor moved takes its waiting pickup along; true when this one was its.
+    /// </summary>
+    public bool ChangeListnerId(string oldId, string newId, ResourceManager.ResourcesTypes resourceType) {
+        if (CollectedListnerId != oldId || m_resourceType != resourceType) {
+            return false;
+        }
+        CollectedListnerId = newId;
+        return true;
+    }
+
 	public static CollectableResource CreateNewCollectableResource() {
         GameObject inst         = Instantiate(Resources.Load("CollectableResource")) as GameObject;
         return inst.GetComponent<CollectableResource>();
@@ -120,6 +131,7 @@ public class CollectableResource : MonoBehaviour {
             // is saved for another attempt.
             ResourceManagerVisual.Singleton.VisualizeEarn(gameObject, ResourceManagerVisual.Singleton.GetTargetCollectPosition(m_resourceType), m_resourceType, m_resourceAmount - leftOverResource);
             m_resourceAmount        = leftOverResource;
+            UpdateVisualization();
             CollectablesManager.Singleton.ResaveCollectable(this);
         } else {
             SharedSoundsManager.Singleton.PlaySound(SharedSoundsManager.ESounds.RabbitStorageFull);

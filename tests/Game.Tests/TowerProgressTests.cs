@@ -311,15 +311,15 @@ public class TowerProgressTests
             Assert.False(MomTutorialManager.Singleton.IsTutorialInProgress);
 
             ResourceManager.Singleton.AddResource(4, ResourceManager.ResourcesTypes.XP, ResourceSourceCategory.Awards, "Test");
-            Assert.Equal(FloorTypes.CarrdogsMinigameFloor, levels.GetFloor(2));
-            Assert.Equal(FloorTypes.None, levels.GetFloor(3));
+            Assert.Equal(FloorTypes.CarrdogsMinigameFloor, levels.GetFloor(5));
+            Assert.Equal(FloorTypes.None, levels.GetFloor(6));
             Assert.True(levels.CheckIfResourceIsUnlocked(ResourceManager.ResourcesTypes.Blueprints));
             t.Run("wait 1.5", "tap UI/LevelUp/Claim", "wait 1.5");
             Assert.True(MomTutorialManager.Singleton.IsTutorialInProgress);
             Assert.Contains("Orders image=tutorial_orders", t.Run("show MomTutorialManager"));
 
             t.Restart();
-            Assert.Equal(FloorTypes.CarrdogsMinigameFloor, XPLevelManager.Singleton.GetFloor(2));
+            Assert.Equal(FloorTypes.CarrdogsMinigameFloor, XPLevelManager.Singleton.GetFloor(5));
             t.m_world.NoErrors();
         }
     }
