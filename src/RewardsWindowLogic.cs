@@ -111,6 +111,7 @@ public class RewardsWindowLogic : MonoBehaviour, PopupWindow.Listner, ServerData
         {
             PowerupsManager.ParticipationReward reward = m_shownParticipationReward;
             PowerupsManager.Singleton.CollectReward(reward);
+            PlayerAnalyticsManager.Singleton.OnContestRewardCollected(true);
             OnPowerupsCollected(reward.PowerupId, 1);
         }
         else if (m_shownReward != null)
@@ -159,6 +160,7 @@ public class RewardsWindowLogic : MonoBehaviour, PopupWindow.Listner, ServerData
         {
             PowerupsManager.Singleton.AddPowerup(PowerupsManager.Singleton.GetLesserPowerupIdxForContesName(prize.RewardIdx, prize.ContestID), prize.NumLesserPowerups);
         }
+        PlayerAnalyticsManager.Singleton.OnContestRewardCollected(false);
         OnPowerupsCollected(powerupId, GetPrizeNumPowerups(prize));
     }
 

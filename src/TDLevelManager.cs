@@ -148,7 +148,10 @@ public class TDLevelManager : MonoBehaviour, ServerDataCacherCurrentScoresHandle
         // A contest's score goes to the server when it beats the player's best there; the result's
         // title then tells how that went.
         if (exchanger.m_nextContestTpe == InformationExchanger.ContestTypes.Contest)
+        {
+            PlayerAnalyticsManager.Singleton.OnContestLevelEnded();
             ServerDataCacher.Singleton.ScoresDataHandler.UpdateContestScore(exchanger.m_nextContestOrLevelId, m_finalScore, this);
+        }
     }
 
     public void OnRequestSuccessful()
