@@ -163,6 +163,7 @@ public class ContestTests : IDisposable
             world.Run("tap " + c_row + "/Play", "wait 3");
             TDLevelManager.m_Singleton.OnLevelFinished(500, true);
             world.Run("wait 3", "tap Windows/Result/Continue", "wait 0.1");
+            Assert.Equal(1, PlayerAnalyticsManager.Singleton.GetNumFinishedContestAttempts());
 
             m_server.Now = () => DateTime.UtcNow.AddMinutes(4);
             world.Restart(c_menu);
@@ -180,6 +181,8 @@ public class ContestTests : IDisposable
             Assert.Equal(before + 2, PowerupsManager.Singleton.GetPowerupAmount(powerup));
             Assert.Contains("Amount \"x2\"", world.Run("show ContestWindows/PowerupRecieved"));
             Assert.Contains("No rewards yet", world.Run("show ContestWindows/Rewards"));
+            // Both count for the map's collect-reward barrier.
+            Assert.Equal(2, PlayerAnalyticsManager.Singleton.GetNumRewardsCollected());
 
             world.Restart(c_menu);
             world.Run("wait 2", "tap Screens/FreePlay/Bar/Rewards", "wait 1");
