@@ -143,6 +143,11 @@ public class CompanionTests
             world.Run("wait 2");
             Assert.Equal(0, Count(b => b.m_tpe == GameBall.Tpe.DestroyableBrick));
 
+            // Taps never collect the ice level's stone; the stone companion does.
+            SendTo(world, CompanionBase.Tpe.DestroyStone, 1, b => b.m_tpe == GameBall.Tpe.PermanentBrick);
+            world.Run("wait 2");
+            Assert.Equal(0, Count(b => b.m_tpe == GameBall.Tpe.PermanentBrick));
+
             // In the one-colour level every other colour gives nothing: the companion turns a whole group of one into it.
             p = SendTo(world, CompanionBase.Tpe.ChangeNegativeColor, 4, b => GameBall.IsNormalColorBall(b)
                 && !GameModeManager.Singleton.CurrGameMode.IsPositiveColor(b.m_tpe));
