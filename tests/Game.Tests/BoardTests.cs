@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -267,13 +265,7 @@ public class BoardTests
     [Fact]
     public void EnergyRefillsOneChargeEachPeriodOfServerTimeUpToTheMaximumAndIsSaved()
     {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        TimeManagerTD.ServerAddress = "http://127.0.0.1:" + port + "/";
-        GameServer server = new GameServer();
-        server.Start(port);
+        GameServer server = World.StartServer();
         try
         {
             using (World world = new World(Program.c_firstScene))

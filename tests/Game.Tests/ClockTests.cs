@@ -1,23 +1,12 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
 using Xunit;
 
 public class ClockTests
 {
-    internal static int FreePort()
-    {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
     [Fact]
     public void ClockSyncsFromTheServerOnceItAnswersAndStandsStillWhilePaused()
     {
-        int port = FreePort();
+        int port = World.FreePort();
         TimeManagerTD.ServerAddress = "http://127.0.0.1:" + port + "/";
         GameServer server = new GameServer();
         using (World world = new World(Program.c_firstScene))

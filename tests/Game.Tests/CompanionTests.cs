@@ -159,7 +159,7 @@ public class CompanionTests
     [Fact]
     public void M3TheCompanionsWindowUnlocksForItsPriceInCrystalsAsksWhenTooFewAndChoosesWhoComes()
     {
-        GameServer server = PowerupTests.StartServer();
+        GameServer server = World.StartServer();
         try
         {
             using (World world = new World("MenuScene"))

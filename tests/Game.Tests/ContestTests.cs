@@ -1,7 +1,5 @@
 using System;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using Xunit;
 
 /// <summary>Contests against the game server stand-in, started here on a free port.</summary>
@@ -10,18 +8,13 @@ public class ContestTests : IDisposable
     const string c_menu = "MenuScene";
     const string c_row = "ContestWindows/Main/List/Content/ContestRow(Clone)";
 
-    readonly GameServer m_server = new GameServer();
+    readonly GameServer m_server;
     readonly string m_address;
 
     public ContestTests()
     {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        m_address = "http://127.0.0.1:" + port + "/";
-        TimeManagerTD.ServerAddress = m_address;
-        m_server.Start(port);
+        m_server = World.StartServer();
+        m_address = TimeManagerTD.ServerAddress;
     }
 
     public void Dispose()

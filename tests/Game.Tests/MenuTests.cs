@@ -12,7 +12,7 @@ public class MenuTests : IDisposable
 
     public MenuTests()
     {
-        m_port = ClockTests.FreePort();
+        m_port = World.FreePort();
         TimeManagerTD.ServerAddress = "http://127.0.0.1:" + m_port + "/";
         GameSaveManager.Singleton.SetInt("AssistantSavePrefix", (int)RabbitAssistant.AssistantType.Assistant1);
     }

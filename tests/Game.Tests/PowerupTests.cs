@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -93,23 +91,11 @@ public class PowerupTests
     }
 
     /// <summary>The game server stand-in on a free port, the game's clock set to ask it.</summary>
-    internal static GameServer StartServer()
-    {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        TimeManagerTD.ServerAddress = "http://127.0.0.1:" + port + "/";
-        GameServer server = new GameServer();
-        server.Start(port);
-        return server;
-    }
-
     [Fact]
     public void M4ASubscriptionGivesItsPowerupsOnTheMapOnceADayUntilItsDaysRunOut()
     {
         DateTime day = new DateTime(2024, 5, 1, 12, 0, 0, DateTimeKind.Utc);
-        GameServer server = StartServer();
+        GameServer server = World.StartServer();
         server.Now = () => day;
         try
         {
@@ -166,7 +152,7 @@ public class PowerupTests
     public void M4EnteringAContestGivesOnePowerupADayCollectedFromTheRewards()
     {
         int days = 0;
-        GameServer server = StartServer();
+        GameServer server = World.StartServer();
         server.Now = () => DateTime.UtcNow.AddDays(days);
         try
         {

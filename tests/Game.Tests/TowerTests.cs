@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -11,7 +9,7 @@ using Xunit;
 /// </summary>
 public class TowerTests : IDisposable
 {
-    internal readonly GameServer m_server = new GameServer();
+    internal readonly GameServer m_server;
     internal readonly World m_world;
 
     public TowerTests() : this(true)
@@ -21,12 +19,7 @@ public class TowerTests : IDisposable
     /// <summary>A returning player (assistant chosen, first tutorial seen), or a first run.</summary>
     internal TowerTests(bool returning)
     {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        TimeManagerTD.ServerAddress = "http://127.0.0.1:" + port + "/";
-        m_server.Start(port);
+        m_server = World.StartServer();
         m_world = new World();
         if (returning)
         {

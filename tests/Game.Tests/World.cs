@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -56,6 +58,25 @@ public class World : IDisposable
         foreach (string l in lines)
             m_commands.Run(l);
         return m_out.ToString();
+    }
+
+    public static int FreePort()
+    {
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    /// <summary>Starts the game server stand-in on a free loopback port and points the game at it.</summary>
+    public static GameServer StartServer()
+    {
+        int port = FreePort();
+        TimeManagerTD.ServerAddress = "http://127.0.0.1:" + port + "/";
+        GameServer server = new GameServer();
+        server.Start(port);
+        return server;
     }
 
     public static T Find<T>() where T : UnityEngine.Object
