@@ -53,19 +53,28 @@ public abstract class IClickableObject : MonoBehaviour
         return m_EatMouseEvents;
     }
 
-    public bool ContainsWorldPoint(Vector3 worldPos)
+    /// <summary>
+    /// An object's area in the world: its sprite's bounds times its scale, or a 1x1 square around
+    /// its position when it has no sprite.
+    /// </summary>
+    public static void GetWorldArea(Component c, out Vector3 center, out Vector3 size)
     {
-        Vector3 center = transform.position;
-        Vector3 size = Vector3.one;
-        SpriteRenderer sprite = GetComponentInChildren<SpriteRenderer>();
+        center = c.transform.position;
+        size = Vector3.one;
+        SpriteRenderer sprite = c.GetComponentInChildren<SpriteRenderer>();
         if (sprite != null && sprite.sprite != null)
         {
-            Vector3 scale = transform.lossyScale;
+            Vector3 scale = c.transform.lossyScale;
             Bounds bounds = sprite.sprite.bounds;
             center += Vector3.Scale(bounds.center, scale);
             size = Vector3.Scale(bounds.size, scale);
         }
+    }
 
+    public bool ContainsWorldPoint(Vector3 worldPos)
+    {
+        Vector3 center, size;
+        GetWorldArea(this, out center, out size);
         return Mathf.Abs(worldPos.x - center.x) <= Mathf.Abs(size.x) * 0.5f && Mathf.Abs(worldPos.y - center.y) <= Mathf.Abs(size.y) * 0.5f;
     }
 }

@@ -91,16 +91,8 @@ public class PaintableTexture : MonoBehaviour
 
     private void GetArea(out Vector3 min, out Vector3 size)
     {
-        Vector3 center = transform.position;
-        size = Vector3.one;
-        SpriteRenderer sprite = GetComponentInChildren<SpriteRenderer>();
-        if (sprite != null && sprite.sprite != null)
-        {
-            Vector3 scale = transform.lossyScale;
-            Bounds bounds = sprite.sprite.bounds;
-            center += Vector3.Scale(bounds.center, scale);
-            size = Vector3.Scale(bounds.size, scale);
-        }
+        Vector3 center;
+        IClickableObject.GetWorldArea(this, out center, out size);
         min = center - size * 0.5f;
     }
 }
