@@ -23,6 +23,7 @@ public class TowerFloorHolder : MonoBehaviour {
 	int m_floorlvl;
 
 	DateTime m_endBuildTime;
+	FloorTypes m_floorTypeAfterBuild;
 	bool m_buildingFloor = false;
 	bool m_freezeTimersAndActions = false;
 
@@ -124,6 +125,11 @@ public class TowerFloorHolder : MonoBehaviour {
 		m_floorSavePrefix = m_floorSavePrefix.Substring ( 0, m_floorSavePrefix.LastIndexOf ( '_' ) + 1 ) + m_floorID.ToString ();
 		GameSaveManager.Singleton.SetInt ( m_floorSavePrefix, ( int ) m_floorType );
 		GameSaveManager.Singleton.SetInt ( m_floorSavePrefix + "_Lvl", m_floorlvl );
+		// A floor being built takes its type-to-be and end time along.
+		if ( m_buildingFloor ) {
+			GameSaveManager.Singleton.SetInt ( m_floorSavePrefix + "floorTypeAfterBuild", ( int ) m_floorTypeAfterBuild );
+			PeriodicFeatureTimerCharges.SaveDateTimeNoResave ( m_floorSavePrefix + "_buildEndDate", m_endBuildTime );
+		}
 		m_towerFloor.UpdateFloorToNewPosition ( newFloorID );
 	}
 
@@ -252,6 +258,7 @@ public class TowerFloorHolder : MonoBehaviour {
 			BuildFloor ( FloorTypes.InConstruction );
 		}
 		( ( ConstructionFloor ) m_towerFloor ).StartingFloorAlpha ();
+		m_floorTypeAfterBuild = floorType;
 		GameSaveManager.Singleton.SetInt ( m_floorSavePrefix + "floorTypeAfterBuild", ( int ) floorType );
 		GameSaveManager.Singleton.Resave ();
 		SetDelayedBuildEndDate ( buildTime );
@@ -275,6 +282,7 @@ public class TowerFloorHolder : MonoBehaviour {
 		// logic for live building:
 		// get end time
 		m_endBuildTime = PeriodicFeatureTimerCharges.LoadDateTime ( m_floorSavePrefix + "_buildEndDate" );
+		m_floorTypeAfterBuild = ( FloorTypes ) GameSaveManager.Singleton.GetInt ( m_floorSavePrefix + "floorTypeAfterBuild", -1 );
 		// Reloads as InConstruction even for a residential building.
 		BuildFloor ( FloorTypes.InConstruction );
 		m_buildingFloor = true;

@@ -189,6 +189,24 @@ public class TowerTests : IDisposable
     }
 
     [Fact]
+    public void T5AFloorMovedWhileItIsBuiltKeepsItsTypeToBeAndEndTime()
+    {
+        DecorateSalesDept();
+        BuildHome();
+        Run("wait 2", "tap CommercialBuilding/TowerFloorHolder(Clone)[4]/ShopButton", "wait 1", "tap FloorShopPlace(Clone)[1]/Buy",
+            "tap CommercialBuilding/TowerFloorHolder(Clone)[4]/DetailsButton", "tap UI/FloorDetails/Move",
+            "tap CommercialBuilding/TowerFloorHolder(Clone)[4]/MoveButtons/Down");
+
+        Restart();
+        Assert.Equal(FloorTypes.InConstruction, Holder(TowerManager.BuildingType.Commercial, 3).FloorTpe);
+        Assert.Contains("Timer \"0:", Run("show CommercialBuilding/TowerFloorHolder(Clone)[3]/Canvas"));
+        Run("tap CommercialBuilding/TowerFloorHolder(Clone)[3]/Canvas/ConstructionFloor(Clone)/SpeedUp");
+        Assert.Equal(FloorTypes.BlueprintsProductionFloor, Holder(TowerManager.BuildingType.Commercial, 3).FloorTpe);
+        Assert.Equal(FloorTypes.PatentsProductionFloor, Holder(TowerManager.BuildingType.Commercial, 4).FloorTpe);
+        m_world.NoErrors();
+    }
+
+    [Fact]
     public void T6RerollingAHomesInteriorPaysAndDrawsANewSeed()
     {
         DecorateSalesDept();
