@@ -433,6 +433,7 @@ public class MinigameFloor : TowerFloor, CollectablesManager.CollectedResourceLi
         // unchanged.
         m_minigameChargesAvabile = m_maxStoredMinigameCharges;
         GameSaveManager.Singleton.SetInt(m_floorSavePrefix + "_minigameChargesAvabile", m_minigameChargesAvabile);
+        GameSaveManager.Singleton.Resave();
 
         SetChargesVisual();
     }

@@ -243,6 +243,8 @@ public class TowerProgressTests
             t.Run("tap UI/NoCharges/Buy");
             Assert.Equal(gems - 10, TowerTests.Gems);
             Assert.Contains("Charges \"2\"", t.Run("show UI/PlayMinigame"));
+            t.Restart();
+            Assert.Contains("Charges \"2\"", t.Run("show CarrdogsMinigameFloor(Clone)"));
             t.m_world.NoErrors();
         }
     }
