@@ -17,6 +17,7 @@ public class PaintableTexture : MonoBehaviour
     private bool[] m_painted;
     private int m_numPainted;
     private float m_filledAmountOnLastFingerUp;
+    private bool m_blocksCamera;
 
     /// <summary>
     /// Part of the cells painted, 0 to 1.
@@ -48,10 +49,21 @@ public class PaintableTexture : MonoBehaviour
             Vector3 to = cam.ScreenToWorldPoint(new Vector3(touch.position.x, touch.position.y, 0f));
             Vector2 fromScreen = touch.position - touch.deltaPosition;
             Vector3 from = cam.ScreenToWorldPoint(new Vector3(fromScreen.x, fromScreen.y, 0f));
+            // A finger that lands on the wall paints it instead of moving the camera.
+            if (touch.phase == TouchPhase.Began && !TowerSlider.Singleton.InputBlocked && InArea(to))
+            {
+                TowerSlider.Singleton.BlockCameraMovment();
+                m_blocksCamera = true;
+            }
             PaintStroke(from, to);
 
             if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
+            {
                 m_filledAmountOnLastFingerUp = FilledAmount;
+                if (m_blocksCamera)
+                    TowerSlider.Singleton.UnBlockCameraMovment();
+                m_blocksCamera = false;
+            }
         }
     }
 
@@ -87,6 +99,13 @@ public class PaintableTexture : MonoBehaviour
                 }
             }
         }
+    }
+
+    private bool InArea(Vector3 point)
+    {
+        Vector3 min, size;
+        GetArea(out min, out size);
+        return point.x >= min.x && point.x <= min.x + size.x && point.y >= min.y && point.y <= min.y + size.y;
     }
 
     private void GetArea(out Vector3 min, out Vector3 size)

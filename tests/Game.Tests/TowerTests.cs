@@ -67,17 +67,25 @@ public class TowerTests : IDisposable
     // T26's taps: the bags, the wall, the furniture, then the level-up award.
     internal void DecorateSalesDept()
     {
-        Run("tap Bag1", "tap Bag2", "drag DecorateSalesDeptMinigameFloor(Clone)/Paint 40 0", "wait 1",
-            "tap DecorateButton(Clone)", "tap DecorateButton(Clone)[1]", "wait 1.5", "tap UI/LevelUp/Claim", "wait 1");
+        Run("tap Bag1", "tap Bag2");
+        PaintWall("DecorateSalesDeptMinigameFloor(Clone)");
+        Run("wait 1", "tap DecorateButton(Clone)", "tap DecorateButton(Clone)[1]", "wait 1.5", "tap UI/LevelUp/Claim", "wait 1");
     }
 
     // T1's steps for the next home: swipes, the timed build waited out, the wall, the furniture.
     internal void BuildHome()
     {
         Run("tap ResidentialBuilding/Roof/Build", "drag ConstructionMinigameFloor(Clone) 140 0",
-            "drag ConstructionMinigameFloor(Clone) -140 0", "wait 6.5", "tap StartDecorating",
-            "drag DecorateResidentialMinigameFloor(Clone)/Paint 40 0", "wait 1", "tap DecorateButton(Clone)",
-            "tap DecorateButton(Clone)[1]", "wait 1.5");
+            "drag ConstructionMinigameFloor(Clone) -140 0", "wait 6.5", "tap StartDecorating");
+        PaintWall("DecorateResidentialMinigameFloor(Clone)");
+        Run("wait 1", "tap DecorateButton(Clone)", "tap DecorateButton(Clone)[1]", "wait 1.5");
+    }
+
+    // Swipes from the wall's middle to its corners and edges, as a finger paints a band.
+    internal void PaintWall(string floor)
+    {
+        foreach (string swipe in new[] { "140 50", "140 -50", "-140 50", "-140 -50", "0 50", "0 -50" })
+            Run("drag " + floor + "/Paint " + swipe);
     }
 
     [Fact]
@@ -86,7 +94,10 @@ public class TowerTests : IDisposable
         Assert.Contains("Clean up the sales department", Run("show HUD/Quest"));
         Run("tap Bag1", "tap Bag2", "wait 4");
         Assert.Contains("Paint the sales department", Run("show HUD/Quest"));
-        Run("drag DecorateSalesDeptMinigameFloor(Clone)/Paint 40 0", "wait 4");
+        Run("drag DecorateSalesDeptMinigameFloor(Clone)/Paint 140 50", "wait 1");
+        Assert.Contains("Paint the sales department", Run("show HUD/Quest"));
+        PaintWall("DecorateSalesDeptMinigameFloor(Clone)");
+        Run("wait 4");
         Assert.Contains("Furnish the sales department", Run("show HUD/Quest"));
         Assert.Equal(22, Gems);
 
@@ -116,8 +127,9 @@ public class TowerTests : IDisposable
         int gems = Gems;
         Run("tap SpeedUp");
         Assert.Equal(gems - 5, Gems);
-        Run("tap StartDecorating", "drag DecorateResidentialMinigameFloor(Clone)/Paint 40 0", "wait 1",
-            "tap DecorateButton(Clone)", "tap DecorateButton(Clone)[1]", "wait 1.5");
+        Run("tap StartDecorating");
+        PaintWall("DecorateResidentialMinigameFloor(Clone)");
+        Run("wait 1", "tap DecorateButton(Clone)", "tap DecorateButton(Clone)[1]", "wait 1.5");
         Assert.Equal(3, Amount(ResourceManager.ResourcesTypes.XP));
         Assert.Contains("ResidentialFloor(Clone)", Run("show ResidentialBuilding"));
 
