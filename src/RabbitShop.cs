@@ -159,9 +159,14 @@ public class RabbitShop : UIWindow
     public void InitializeSelf(ResidentialFloor rabbitFloor)
     {
         m_rabbitFloor = rabbitFloor;
-        // In the tutorial the shop is regenerated so that the tutorial rabbits are on offer.
+        // In the tutorial the shop is regenerated so that the tutorial rabbits are on offer. On a
+        // first open this runs before Start, so the places are set up here too.
         if (MomTutorialManager.Singleton.IsTutorialInProgress)
+        {
+            for (int i = 0; i < m_rabbitShopPlaces.Length; i++)
+                m_rabbitShopPlaces[i].Initialize(i, this);
             GenerateRabbits();
+        }
     }
 
     public override void OnCloseClicked()

@@ -120,6 +120,22 @@ public class RabbitTests : IDisposable
     }
 
     [Fact]
+    public void T7TheShopOpenedWhileATutorialShowsOffersRabbitsAndSellsThem()
+    {
+        m_tower.DecorateSalesDept();
+        m_tower.BuildHome();
+        Run("wait 7", "tap UI/LevelUp/Claim", "wait 1", "tap Part0/Build", "wait 2", "tap Part1/Build", "wait 2",
+            "tap UI/LevelUp/Claim", "wait 1");
+        Assert.True(MomTutorialManager.Singleton.IsTutorialInProgress);
+        Run("tap AddRabbit");
+        Assert.Matches("Name \"\\w+\"", Run("show UI/RabbitShop/Basic"));
+        // In a tutorial the tap buys at once.
+        Run("tap UI/RabbitShop/Basic");
+        Assert.DoesNotContain("AddRabbit", Run("show ResidentialFloor(Clone)"));
+        m_tower.m_world.NoErrors();
+    }
+
+    [Fact]
     public void T7TheGemPriceBuysAPremiumRabbitForItsTiersGems()
     {
         OpenShop();
