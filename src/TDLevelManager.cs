@@ -41,6 +41,7 @@ public class TDLevelManager : MonoBehaviour, ServerDataCacherCurrentScoresHandle
     public LevelRandomData m_levelRandomData = new LevelRandomData();
 
     public GameObject m_secondChancePanel;
+    public TopHUDController m_topHUD;
     public GameObject m_resultPanel;
     public Text m_resultTitleText;
     public Text m_resultScoreText;
@@ -116,6 +117,13 @@ public class TDLevelManager : MonoBehaviour, ServerDataCacherCurrentScoresHandle
     /// </summary>
     public void OnSecondChanceAccepted()
     {
+        // Playing on spends one extra-moves powerup; without one the shop opens instead.
+        if (PowerupsManager.Singleton.GetPowerupAmount(PowerupsManager.c_movesPowerupId) <= 0)
+        {
+            ShopPopup.Singleton.Show(m_topHUD);
+            return;
+        }
+        m_topHUD.UseAddMovesPowerupOnGameEnd();
         m_secondChancePanel.SetActive(false);
         m_secondChanceUsed = true;
         LevelFinished = false;

@@ -146,10 +146,19 @@ public class BoardTests
                 TapCell(world, 6, 6);
             world.Run("wait 2");
             Assert.True(GameBoard.Singleton.OrderedBalls[0, 1].IsFrozen());
-            int extraMoves = PowerupsManager.Singleton.GetPowerupAmount(2);
-            world.Run("tap Windows/SecondChance/PlayOn");
+            // The stone beside those taps stays: it has no lives to lose.
+            Assert.Equal(GameBall.Tpe.PermanentBrick, GameBoard.Singleton.OrderedBalls[6, 2].m_tpe);
+            Assert.DoesNotContain(world.Log, l => l.Contains("should not have 0 lifes"));
+            // Without an extra-moves powerup, playing on opens the shop and gives nothing.
+            PowerupsManager.Singleton.AddPowerup(2, -PowerupsManager.Singleton.GetPowerupAmount(2));
+            world.Run("tap Windows/SecondChance/PlayOn", "wait 1");
+            Assert.Contains("Window", world.Run("show Windows/Shop"));
+            Assert.Contains("Moves \"0\"", world.Run("show HUD/Moves"));
+            Assert.Equal(0, CompanionManager.Singleton.NumCrystals);
+            PowerupsManager.Singleton.AddPowerup(2, 1);
+            world.Run("tap Windows/Shop/Window/Close", "wait 1", "tap Windows/SecondChance/PlayOn");
             Assert.Contains("Moves \"5\"", world.Run("show HUD/Moves"));
-            Assert.Equal(extraMoves - 1, PowerupsManager.Singleton.GetPowerupAmount(2));
+            Assert.Equal(0, PowerupsManager.Singleton.GetPowerupAmount(2));
             Assert.False(TDLevelManager.m_Singleton.LevelFinished);
 
             for (int i = 0; i < 5; i++)

@@ -142,7 +142,8 @@ public class MenuTests : IDisposable
         PassBarrier(world, "L12/ContestsBarrier(Clone)", "Windows/ContestsBarrier", PlayerAnalyticsManager.Singleton.OnContestLevelEnded);
         world.Run("tap L13/LinkBarrier(Clone)/Unlocked", "tap Windows/Link/Open", "wait 1.5");
         Assert.Contains("Application.OpenURL http://www.example.com/rabbit-tower", world.Log);
-        world.Run("tap L14/RateBarrier(Clone)/Unlocked", "tap Windows/Rate/Window/No", "wait 1");
+        world.Run("tap L14/RateBarrier(Clone)/Unlocked", "tap Windows/Rate/Window/Rate", "wait 1");
+        Assert.Contains("Application.OpenURL http://www.example.com/rabbit-tower/rate", world.Log);
         PassBarrier(world, "L15/CompanionBarrier(Clone)", "Windows/UnlockCompanion", () => companions.UnlockCompanion(CompanionBase.Tpe.IncMul));
         Assert.Equal(crystals + 10 + 10, companions.NumCrystals);
         Assert.Equal(5 + 3 + 3 + 3, campaign.NumStaminaCharges);
