@@ -68,6 +68,9 @@ public class InformationExchanger : MonoBehaviour
     public void LoadGameScene(int seed, ContestTypes contestType, int levelOrContestId, int difficulty)
     {
         m_nextContestSeed = seed;
+        // A new player's first level is the tutorial level: the tutorial board and its screens.
+        if (contestType == ContestTypes.FreePlay && !TutorialManager.WasTutorialEverShown())
+            contestType = ContestTypes.Tutorial;
         m_nextContestTpe = contestType;
         m_nextContestOrLevelId = levelOrContestId;
         m_nextContestDifficulty = difficulty;

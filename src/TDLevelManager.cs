@@ -141,7 +141,7 @@ public class TDLevelManager : MonoBehaviour, ServerDataCacherCurrentScoresHandle
     {
         AchievedStars = won ? m_lvl.GetStarsForScore(m_finalScore) : 0;
         InformationExchanger exchanger = InformationExchanger.Singleton;
-        if (exchanger.m_nextContestTpe == InformationExchanger.ContestTypes.FreePlay)
+        if (exchanger.m_nextContestTpe == InformationExchanger.ContestTypes.FreePlay || exchanger.m_nextContestTpe == InformationExchanger.ContestTypes.Tutorial)
             m_lvl.OnLevelPlayed(AchievedStars, won);
         if (ReturnSceneName == c_towerSceneName)
             SaveMinigameReward();

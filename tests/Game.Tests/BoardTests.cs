@@ -101,6 +101,7 @@ public class BoardTests
             // The levels of the modes that score taps, all on the Start board.
             foreach (int level in new[] { 0, 3, 4, 5, 6, 7, 8 })
             {
+                CampaignManager.Singleton.GetLevel(level).OnLevelPlayed(0, false);   // past its tutorial
                 StartLevel(world, InformationExchanger.ContestTypes.FreePlay, level);
                 GameModeBase mode = Mode;
                 GameModeColorsChangeEachTap colorsChange = mode as GameModeColorsChangeEachTap;
@@ -176,21 +177,64 @@ public class BoardTests
     }
 
     [Fact]
-    public void TheTutorialLevelLetsOnlyItsGroupBeTappedFirst()
+    public void B6ANewPlayersFirstLevelIsTheTutorialLevelWhoseScreensFollowThePlayer()
     {
         using (World world = new World(Program.c_firstScene))
         {
-            StartLevel(world, InformationExchanger.ContestTypes.Tutorial, 0);
-            Assert.True(TutorialManager.Singleton.TutorialOngoing);
+            GameSaveManager.Singleton.SetInt("tut_ever_shown", 0);
+            StartLevel(world, InformationExchanger.ContestTypes.FreePlay, 0);
+            world.Run("wait 1.5");
+            Assert.Equal(InformationExchanger.ContestTypes.Tutorial, InformationExchanger.Singleton.m_nextContestTpe);
             Assert.True(TutorialManager.WasTutorialEverShown());
+            Assert.Contains("Tap the blue balls!", world.Run("show Tutorial"));
             TapCell(world, 0, 0);   // a green outside the tutorial's group
             Assert.Contains("Moves \"5\"", world.Run("show HUD/Moves"));
             TapCell(world, 0, 2);   // the ten blues it points at
             Assert.Contains("Moves \"4\"", world.Run("show HUD/Moves"));
-            Assert.True(Mode.TotalScore >= 220);
-            Assert.Contains("Done", world.Run("show Tutorial"));
-            world.Run("wait 5");
+            Assert.Contains("CreateUniversal", world.Run("show Tutorial"));
+            TapCell(world, 1, 0);   // the greens leave a universal ball
+            Assert.Equal(GameBall.Tpe.Universal, GameBoard.Singleton.OrderedBalls[1, 0].m_tpe);
+            TapCell(world, 2, 0);   // the yellows beside it
+            Assert.Contains("ModeDesc", world.Run("show Tutorial"));
+            world.Run("tap HUD/ModeSign", "tap Windows/ModeDescWindow/Window/Close");
+            Assert.Contains("Moves \"Each tap", world.Run("show Tutorial"));
+            world.Run("tap Tutorial/First/Moves", "wait 2.5", "tap Tutorial/First/Done", "wait 0.5");
             Assert.False(TutorialManager.Singleton.TutorialOngoing);
+            TapCell(world, 3, 3);
+            Assert.Contains("Moves \"1\"", world.Run("show HUD/Moves"));
+            world.NoErrors();
+        }
+    }
+
+    [Fact]
+    public void TheFirstCompanionAndThePowerupsLevelBringTheirTutorials()
+    {
+        using (World world = new World(Program.c_firstScene))
+        {
+            GameSaveManager.Singleton.SetInt("tut_gift_showed", 0);
+            CompanionManager.Singleton.UnlockCompanion(CompanionBase.Tpe.IncMul);
+            StartLevel(world, InformationExchanger.ContestTypes.FreePlay, 0);
+            world.Run("wait 2");
+            Assert.Contains("A companion came to help!", world.Run("show Tutorial"));
+            world.Run("tap Tutorial/FirstGift/NewCompanion", "wait 0.5");
+            string[] colours = { "Blue", "Yellow", "Green", "Red" };
+            for (int i = 0; GameCompanionManager.Singleton.CompanionCharges < 3 && i < 12; i++)
+                world.Run("tap Board/GameBoard/" + colours[i % 4] + "(Clone)", "wait 3");
+            Assert.Contains("Your companion is charged", world.Run("show Tutorial"));
+            world.Run("tap Companions/Spawn/IncMul(Clone)/Button");
+            Assert.Contains("Now tap a ball", world.Run("show Tutorial"));
+            world.Run("tap Board/GameBoard/Green(Clone)", "wait 2");
+            Assert.False(TutorialManager.Singleton.TutorialOngoing);
+            Assert.Equal(1, GameSaveManager.Singleton.GetInt("tut_gift_showed"));
+
+            StartLevel(world, InformationExchanger.ContestTypes.FreePlay, 3);
+            world.Run("wait 2");
+            Assert.Contains("Tap the globes", world.Run("show Tutorial"));
+            world.Run("tap TopHUD/Open/Button", "wait 1.5");
+            Assert.Contains("Drag a powerup", world.Run("show Tutorial"));
+            world.Run("drag TopHUD/Globe0 0 -1000", "wait 3");
+            Assert.False(TutorialManager.Singleton.TutorialOngoing);
+            Assert.Equal(1, PowerupsManager.Singleton.GetPowerupAmount(0));
             world.NoErrors();
         }
     }

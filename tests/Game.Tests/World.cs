@@ -21,10 +21,14 @@ public class World : IDisposable
     readonly StringWriter m_out = new StringWriter();
     readonly Commands m_commands;
 
+    /// <summary>A player who has seen the board's tutorial level and companion tutorial, so levels play as chosen.</summary>
     public World(string scene = null)
     {
         Player.Reset();
         Player.SavePath = SaveDir;
+        GameSaveManager.Singleton.SetInt("tut_ever_shown", 1);
+        GameSaveManager.Singleton.SetInt("tut_gift_showed", 1);
+        GameSaveManager.Singleton.Resave();
         Player.LogHandler = (type, msg) =>
         {
             if (type == LogType.Log || type == LogType.Warning)
