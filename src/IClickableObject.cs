@@ -73,8 +73,13 @@ public abstract class IClickableObject : MonoBehaviour
 
     public bool ContainsWorldPoint(Vector3 worldPos)
     {
+        return ContainsWorldPoint(this, worldPos);
+    }
+
+    public static bool ContainsWorldPoint(Component c, Vector3 worldPos)
+    {
         Vector3 center, size;
-        GetWorldArea(this, out center, out size);
+        GetWorldArea(c, out center, out size);
         return Mathf.Abs(worldPos.x - center.x) <= Mathf.Abs(size.x) * 0.5f && Mathf.Abs(worldPos.y - center.y) <= Mathf.Abs(size.y) * 0.5f;
     }
 }

@@ -50,7 +50,7 @@ public class PaintableTexture : MonoBehaviour
             Vector2 fromScreen = touch.position - touch.deltaPosition;
             Vector3 from = cam.ScreenToWorldPoint(new Vector3(fromScreen.x, fromScreen.y, 0f));
             // A finger that lands on the wall paints it instead of moving the camera.
-            if (touch.phase == TouchPhase.Began && !TowerSlider.Singleton.InputBlocked && InArea(to))
+            if (touch.phase == TouchPhase.Began && !TowerSlider.Singleton.InputBlocked && IClickableObject.ContainsWorldPoint(this, to))
             {
                 TowerSlider.Singleton.BlockCameraMovment();
                 m_blocksCamera = true;
@@ -99,13 +99,6 @@ public class PaintableTexture : MonoBehaviour
                 }
             }
         }
-    }
-
-    private bool InArea(Vector3 point)
-    {
-        Vector3 min, size;
-        GetArea(out min, out size);
-        return point.x >= min.x && point.x <= min.x + size.x && point.y >= min.y && point.y <= min.y + size.y;
     }
 
     private void GetArea(out Vector3 min, out Vector3 size)
