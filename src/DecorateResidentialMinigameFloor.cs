@@ -242,6 +242,7 @@ public class DecorateResidentialMinigameFloor : TowerFloor
         m_decorateButtonObjectTransfrom.gameObject.SetActive(false);
 
         m_decorationStarted = true;
+        m_paintableTexture.enabled = true;
     }
 
     /// <summary>

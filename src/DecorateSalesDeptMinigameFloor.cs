@@ -92,6 +92,7 @@ public class DecorateSalesDeptMinigameFloor : DecorateResidentialMinigameFloor
             m_decorateButtonObjectTransfrom.gameObject.SetActive(false);
 
             m_decorationStarted = true;
+            m_paintableTexture.enabled = true;
 
             m_decorateButtonPusherHint.HintActive = false;
 

@@ -23,6 +23,7 @@ public class InformationExchanger : MonoBehaviour
     }
 
     const string c_gameSceneName = "GameScene";
+    const string c_menuSceneName = "MenuScene";
 
     public ContestTypes m_nextContestTpe = ContestTypes.None;
     public int m_nextContestOrLevelId;
@@ -68,13 +69,14 @@ public class InformationExchanger : MonoBehaviour
     public void LoadGameScene(int seed, ContestTypes contestType, int levelOrContestId, int difficulty)
     {
         m_nextContestSeed = seed;
-        // A new player's first level is the tutorial level: the tutorial board and its screens.
-        if (contestType == ContestTypes.FreePlay && !TutorialManager.WasTutorialEverShown())
+        m_levelStartedFromScene = SceneManager.GetActiveScene().name;
+        // A new player's first level on the free-play map is the tutorial level: the tutorial
+        // board and its screens. A tower minigame floor's play is the level it chose.
+        if (contestType == ContestTypes.FreePlay && m_levelStartedFromScene == c_menuSceneName && !TutorialManager.WasTutorialEverShown())
             contestType = ContestTypes.Tutorial;
         m_nextContestTpe = contestType;
         m_nextContestOrLevelId = levelOrContestId;
         m_nextContestDifficulty = difficulty;
-        m_levelStartedFromScene = SceneManager.GetActiveScene().name;
 
         LoadNextSceneWithLoading(c_gameSceneName);
     }

@@ -50,8 +50,8 @@ public class MomTutorialManager : MonoBehaviour {
 
     /// <summary>
     /// Called after cutscenes, windows and camera scrolls; while a tutorial runs it does nothing,
-    /// without a chosen assistant it opens the choice, otherwise the first child tutorial that
-    /// should show starts.
+    /// without a chosen assistant it opens the choice, in the first-ever session it first brings
+    /// the camera down, otherwise the first child tutorial that should show starts.
     /// </summary>
     public void StartTutorialIfNeeded() {
         if (IsTutorialInProgress) {
@@ -62,6 +62,12 @@ public class MomTutorialManager : MonoBehaviour {
         // choice window comes back here when it closes.
         if (GameSaveManager.Singleton.GetInt(RabbitAssistant.c_RabbitAssistantSavePrefix, 0) == (int)RabbitAssistant.AssistantType.None) {
             UIManager.Singleton.OnOpenChooseRabbitWindow();
+            return;
+        }
+        // Then, on the first-ever start, the camera comes down from above the tower to the offices;
+        // the end of that scroll comes back here.
+        if (InformationExchanger.Singleton.m_FirstTimeInMainBuildingThisSession) {
+            TowerSlider.Singleton.FirstTimeCameraAnimation();
             return;
         }
 

@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// A surface painted by swiping over it. Its area (the sprite's bounds scaled as the object is,
 /// or a one-unit square without a sprite) is a grid of cells; a cell is painted once the brush
-/// covers its centre.
+/// covers its centre. It takes paint only while enabled: its floor enables it when the painting
+/// phase starts.
 /// </summary>
 public class PaintableTexture : MonoBehaviour
 {
@@ -42,6 +43,13 @@ public class PaintableTexture : MonoBehaviour
 
     void Update()
     {
+        // The camera is freed once the finger is gone, so the slider does not take the lift as
+        // the end of a drag of its own.
+        if (m_blocksCamera && Input.touchCount == 0)
+        {
+            TowerSlider.Singleton.UnBlockCameraMovment();
+            m_blocksCamera = false;
+        }
         Camera cam = Camera.main;
         for (int i = 0; i < Input.touchCount; ++i)
         {
@@ -60,9 +68,6 @@ public class PaintableTexture : MonoBehaviour
             if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
             {
                 m_filledAmountOnLastFingerUp = FilledAmount;
-                if (m_blocksCamera)
-                    TowerSlider.Singleton.UnBlockCameraMovment();
-                m_blocksCamera = false;
             }
         }
     }

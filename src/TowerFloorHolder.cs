@@ -361,10 +361,11 @@ public class TowerFloorHolder : MonoBehaviour {
 	}
 
 	public void SetUpgradeFloorButton () {
-		// At max level the button is hidden; otherwise the price shows the cost of the next level.
+		// At max level the button is hidden; otherwise it shows, its price the cost of the next level.
 		if ( FloorDataManager.Singleton.GetFloorMaxUpgradeLevel ( m_floorType ) <= m_floorlvl ) {
 			m_upgradeFloorButton.gameObject.SetActive ( false );
 		} else {
+			m_upgradeFloorButton.gameObject.SetActive ( true );
 			m_upgradePrice.text = FloorDataManager.Singleton.GetFloorUpgradeCost ( m_floorType, m_floorlvl ).ToString ();
 		}
 	}

@@ -182,6 +182,10 @@ public class BoardTests
         using (World world = new World(Program.c_firstScene))
         {
             GameSaveManager.Singleton.SetInt("tut_ever_shown", 0);
+            // A tower minigame floor's play is the level it chose; the map's is the tutorial.
+            StartLevel(world, InformationExchanger.ContestTypes.FreePlay, 0);
+            Assert.Equal(InformationExchanger.ContestTypes.FreePlay, InformationExchanger.Singleton.m_nextContestTpe);
+            world.Load("MenuScene");
             StartLevel(world, InformationExchanger.ContestTypes.FreePlay, 0);
             world.Run("wait 1.5");
             Assert.Equal(InformationExchanger.ContestTypes.Tutorial, InformationExchanger.Singleton.m_nextContestTpe);

@@ -127,6 +127,13 @@ public class RabbitTests : IDisposable
         Run("wait 7", "tap UI/LevelUp/Claim", "wait 1", "tap Part0/Build", "wait 2", "tap Part1/Build", "wait 2",
             "tap UI/LevelUp/Claim", "wait 1");
         Assert.True(MomTutorialManager.Singleton.IsTutorialInProgress);
+        // Each open during the tutorial offers the shop's tutorial kinds.
+        for (int i = 0; i < 3; i++)
+        {
+            string shop = Run("tap AddRabbit", "show UI/RabbitShop", "tap UI/RabbitShop/Close");
+            Assert.Contains("Rabbit1(Clone)", shop);
+            Assert.Contains("Rabbit3(Clone)", shop);
+        }
         Run("tap AddRabbit");
         Assert.Matches("Name \"\\w+\"", Run("show UI/RabbitShop/Basic"));
         // In a tutorial the tap buys at once.

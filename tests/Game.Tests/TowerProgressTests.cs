@@ -169,6 +169,10 @@ public class TowerProgressTests
             t.Run("tap UI/ChooseRabbit/Assistant2");
             Assert.Equal(2, GameSaveManager.Singleton.GetInt(RabbitAssistant.c_RabbitAssistantSavePrefix, 0));
             Assert.Contains("Resources", t.Run("show HUD"));
+            // The camera comes down to the offices, and drags move it, before the tutorial starts.
+            t.Run("wait 2.5");
+            Assert.Equal(TowerSlider.SliderPlace.Commercial, TowerSlider.Singleton.CurrentPlace);
+            Assert.False(TowerSlider.Singleton.InputBlocked);
             Assert.Contains("Welcome image=tutorial_welcome [button]\n      Assistant\n        Assistant2(Clone)",
                 t.Run("show MomTutorialManager").Replace("\r", ""));
             Assert.Contains("SalesDept image=tutorial_clean_sales_dept", t.Run("tap FirstSessionEver/Welcome", "show MomTutorialManager"));

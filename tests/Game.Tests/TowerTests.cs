@@ -92,7 +92,9 @@ public class TowerTests : IDisposable
     public void T26DecoratingTheSalesDeptPaysEachPhaseQuestAndBuildsTheFloor()
     {
         Assert.Contains("Clean up the sales department", Run("show HUD/Quest"));
-        Run("tap Bag1", "tap Bag2", "wait 4");
+        // Before its phase the wall takes no paint: the swipes move the camera.
+        PaintWall("DecorateSalesDeptMinigameFloor(Clone)");
+        Run("tap HUD/Buttons/RightTower", "wait 1", "tap Bag1", "tap Bag2", "wait 4");
         Assert.Contains("Paint the sales department", Run("show HUD/Quest"));
         Run("drag DecorateSalesDeptMinigameFloor(Clone)/Paint 140 50", "wait 1");
         Assert.Contains("Paint the sales department", Run("show HUD/Quest"));
@@ -157,13 +159,16 @@ public class TowerTests : IDisposable
     {
         DecorateSalesDept();
         TowerFloorHolder holder = Holder(TowerManager.BuildingType.Commercial, 0);
+        Assert.DoesNotContain("UpgradeButton", Run("show CommercialBuilding/TowerFloorHolder(Clone)"));
         Run("tap CommercialBuilding/TowerFloorHolder(Clone)/ShopButton", "wait 1");
         Assert.Contains("Price \"40\"", Run("show UI/FloorShop"));
-        Run("tap FloorShopPlace(Clone)/Buy");
+        Run("tap FloorShopPlace(Clone)[4]/Buy");
         Assert.Equal(60, Coins);
         Assert.Equal(FloorTypes.InConstruction, holder.FloorTpe);
         Run("wait 5.5");
-        Assert.Equal(FloorTypes.SalesDeptFloor, holder.FloorTpe);
+        Assert.Equal(FloorTypes.OfficeStorageFloor, holder.FloorTpe);
+        // The floor below its top level gets the holder's upgrade button back, with its price.
+        Assert.Contains("UpgradeButton [button]\n    Price \"30\"", Run("show CommercialBuilding/TowerFloorHolder(Clone)").Replace("\r", ""));
         m_world.NoErrors();
     }
 
