@@ -13,7 +13,9 @@ public class ContestPrizesWindow : MonoBehaviour, PopupWindow.Listner
 
     public void ShowForContest(CachedContestBasicData contest)
     {
-        gameObject.SetActive(true);
+        // Off while the buttons are set up, so enabling at the end lays them out and shows the
+        // popup, even when it is already open.
+        gameObject.SetActive(false);
 
         for(int i = 0; i < m_buttons.Length; ++i)
         {
@@ -27,6 +29,7 @@ public class ContestPrizesWindow : MonoBehaviour, PopupWindow.Listner
             m_buttons[i].gameObject.SetActive(true);
             m_buttons[i].Initialize(contest.Rewards[i], i, contest.ContestID);
         }
+        gameObject.SetActive(true);
     }
     
     void OnEnable()

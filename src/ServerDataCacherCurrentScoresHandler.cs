@@ -9,6 +9,7 @@ public class ServerDataCacherCurrentScoresHandler
 {
     // Connection to parent data
     private ServerDataCacherCurrentScoresHandler.RequestListner m_requestListner;
+    private ServerDataCacherCurrentScoresHandler.RequestListner m_scoreRequestListner;
 
     // Response states
     private State m_state = State.Idle;
@@ -132,7 +133,7 @@ public class ServerDataCacherCurrentScoresHandler
             return;
         }
 
-        m_requestListner = listner;
+        m_scoreRequestListner = listner;
         m_improveScoreRequest = GameObject.Instantiate(m_improveScoreRequestPrefab);
         m_improveScoreRequest.transform.parent = m_requestsParent;
         m_improveScoreRequest.InitializeScoreRequest(contestId, score);
@@ -215,7 +216,7 @@ public class ServerDataCacherCurrentScoresHandler
     {
         if (m_improveScoreRequest != null)
         {
-            RequestListner requestListner = m_requestListner;
+            RequestListner requestListner = m_scoreRequestListner;
             if (m_improveScoreRequest.RequestState == ServerRequest.ERequestState.OK)
             {
                 CachedContestScoresData data = GetContest(m_improveScoreRequest.ContestID);
@@ -226,7 +227,7 @@ public class ServerDataCacherCurrentScoresHandler
                     data.HighestScore = m_improveScoreRequest.Score;
                 }
 
-                m_requestListner = null;
+                m_scoreRequestListner = null;
                 m_improveScoreRequest = null;
                 if (requestListner != null)
                 {
@@ -235,7 +236,7 @@ public class ServerDataCacherCurrentScoresHandler
             }
             else if (m_improveScoreRequest.RequestState == ServerRequest.ERequestState.Error)
             {
-                m_requestListner = null;
+                m_scoreRequestListner = null;
                 m_improveScoreRequest = null;
                 if (requestListner != null)
                 {

@@ -30,13 +30,14 @@ public class TimeSynchroManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// The window opens when the app goes to the background. On return, if the clock is synced,
-    /// Update closes it after m_minDisplayTime and calls ResumeGame.
+    /// The window opens and the game pauses when the app goes to the background. On return, if the
+    /// clock is synced, Update closes it after m_minDisplayTime and calls ResumeGame.
     /// </summary>
     private void OnApplicationPause(bool pause)
     {
         if (pause)
         {
+            TimeManagerTD.Singleton.PauseGame();
             OpenSyncWindow();
         }
     }

@@ -96,13 +96,17 @@ public class ContestTests : IDisposable
             Assert.Contains("Your best score counts in the contest.", world.Run("show Windows/Result"));
             Assert.Equal("2000\t" + score + "\t1", Ask("scores?user=" + me));
 
-            // A lower score is not sent; a higher one is, and the server keeps the best.
-            bool answered = false;
+            // A lower score is not sent; a higher one is, and the server keeps the best. Sent
+            // while an attempt is under way, each answers its own caller.
+            bool answered = false, entered = false;
             ServerDataCacher.Singleton.ScoresDataHandler.UpdateContestScore(2000, score - 1, new Listener(() => answered = true));
             Assert.True(answered);
+            answered = false;
+            ServerDataCacher.Singleton.ScoresDataHandler.OnNewContestAttempt(2000, new Listener(() => entered = true));
             ServerDataCacher.Singleton.ScoresDataHandler.UpdateContestScore(2000, score + 5, new Listener(() => answered = true));
             world.Run("wait 0.5");
-            Assert.Equal("2000\t" + (score + 5) + "\t1", Ask("scores?user=" + me));
+            Assert.True(entered && answered);
+            Assert.Equal("2000\t" + (score + 5) + "\t2", Ask("scores?user=" + me));
             Assert.Equal((score + 5).ToString(), Ask("score?user=" + me + "&contest=2000&score=1"));
 
             world.Run("tap Windows/Result/Continue", "wait 0.1");
@@ -143,6 +147,10 @@ public class ContestTests : IDisposable
             Assert.Contains("Places \"1\"", prizes);
             Assert.Contains("Places \"2 - 5\"", prizes);
             Assert.DoesNotContain("P3", prizes);
+            // Two prizes centred, then the Spring Cup's three, opened over them.
+            Assert.Equal(-50f, UnityEngine.StandIn.Player.FindPath("ContestWindows/Prizes/List/P1", false).localPosition.x);
+            world.Run("tap " + c_row + "[1]/Prizes");
+            Assert.Equal(-100f, UnityEngine.StandIn.Player.FindPath("ContestWindows/Prizes/List/P1", false).localPosition.x);
             world.NoErrors();
         }
     }

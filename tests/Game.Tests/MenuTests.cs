@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine.Purchasing;
 using UnityEngine.StandIn;
 using Xunit;
@@ -244,5 +245,16 @@ public class MenuTests : IDisposable
         Assert.DoesNotContain("Window", m_world.Run("show TimeSynchroManager"));
         Assert.False(TimeManagerTD.Singleton.IsGamePaused());
         m_world.NoErrors();
+    }
+
+    [Fact]
+    public void SentToTheBackgroundBeforeTheServersTimeTheMapStaysPaused()
+    {
+        Player.LoadScene("MenuScene");
+        // As the engine tells of it, before the first frame.
+        typeof(TimeSynchroManager).GetMethod("OnApplicationPause", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(World.Find<TimeSynchroManager>(), new object[] { true });
+        m_world.Run("wait 1");
+        Assert.Contains("Sync in progress", m_world.Run("show TimeSynchroManager"));
+        Assert.True(TimeManagerTD.Singleton.IsGamePaused());
     }
 }
