@@ -89,9 +89,13 @@ public class ContestLBWindow : MonoBehaviour, PopupWindow.Listner, ServerDataCac
 	//on listner basic data requiement fulfilled
 	public void OnPageLoaded(ServerDataCacherLeaderboardsHandler.LBPage page)
 	{
-		m_loadingRecordsImage.gameObject.SetActive(false);
-		
 		m_state = EState.Idle;
+		
+		// A late reply for a page no longer selected is dropped; the selected page's own follows.
+		if (page != null && page.PageIdx != m_selectedPageIdx / c_displayedToCacherRecordsRatio)
+			return;
+		
+		m_loadingRecordsImage.gameObject.SetActive(false);
 		
 		if (page == null || page.Scores.Length == 0)
 		{

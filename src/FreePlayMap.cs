@@ -59,7 +59,7 @@ public class FreePlayMap : MonoBehaviour
         int framesPassed = 0;
 
         int startSpawnersFromNum = lastPlayedLvl - 10;
-        int endSpawnersNum = 5;
+        int endSpawnersNum = lastPlayedLvl + 5;
 
         if (startSpawnersFromNum < 0)
         {
@@ -80,10 +80,13 @@ public class FreePlayMap : MonoBehaviour
             spawToProcess[i].Initialize(framesPassed);
         }
 
-        // Every spawner is initialized again with a later frame count; the later call overrides
-        // the earlier one, so the early pass does not survive.
+        // The rest spawn after them, one a frame.
         for (int i = 0; i < spawToProcess.Count; ++i)
         {
+            if (i >= startSpawnersFromNum && i <= endSpawnersNum)
+            {
+                continue;
+            }
             framesPassed++;
 
             spawToProcess[i].Initialize(framesPassed);

@@ -131,6 +131,7 @@ public class LogoManager : MonoBehaviour
         if (www.error != null)
         {
             Debug.Log("Logo download error - " + www.error);
+            www.Dispose();
             //Replace with default in the meantime for each in list
             for (int i = 0; i < m_logosToDownload.Count; ++ i)
             {
@@ -150,6 +151,7 @@ public class LogoManager : MonoBehaviour
         File.WriteAllBytes(uri_path, www.bytes);
         
         Texture2D texture = www.texture;
+        www.Dispose();
         m_CachedTextures.Add(logoToDownload.logoFileName, texture);
         Sprite logoSprite = GetSpriteFromTexture(texture);
 
@@ -220,6 +222,8 @@ public class LogoManager : MonoBehaviour
         if (bLoaded == false)
         {
             Debug.LogError("No runtime compression done for texture " + uri_path);
+            // Not cached, so the logo is downloaded again.
+            return null;
         }
         else
         {

@@ -360,7 +360,9 @@ public class ServerDataCacherBasicDataHandler {
         for(int i = 0; i < m_toBeStartedContestsData.Count; ++i) {
             if(currTime > m_toBeStartedContestsData[i].StartDate) {
                 changed = true;
-                m_activeContestsData.Add(m_toBeStartedContestsData[i]);
+                if(currTime <= m_toBeStartedContestsData[i].FinishDate) {
+                    m_activeContestsData.Add(m_toBeStartedContestsData[i]);
+                }
                 m_toBeStartedContestsData.RemoveAt(i);
                 i--;
             }

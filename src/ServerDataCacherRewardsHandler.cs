@@ -231,9 +231,11 @@ public class ServerDataCacherRewardsHandler
             m_rewardsData.Clear();
             m_rewardsData.AddRange(m_rewardsRequest.RecievedRewards);
 
-            for (int i = 0; i < m_listners.Count; i++)
+            // A copy, so a listener that removes itself in its callback skips none of the others.
+            List<Listner> listners = new List<Listner>(m_listners);
+            for (int i = 0; i < listners.Count; i++)
             {
-                m_listners[i].OnRewardsDataRecieved(m_rewardsData);
+                listners[i].OnRewardsDataRecieved(m_rewardsData);
             }
 
             m_state = State.Idle;
