@@ -13,7 +13,7 @@ public class ChoosRabbitWindowButton : MonoBehaviour {
         // The preview rabbit is instantiated once, so re-running Init keeps the existing instance.
         // The prefab path is built from the enum's integer value.
         if (m_rabbit == null) {
-            m_rabbit            = (GameObject)Instantiate(Resources.Load("RabbitAssistant\\Assistant" + ((int)m_assistType).ToString()), m_rabbitPlace);
+            m_rabbit            = (GameObject)Instantiate(Resources.Load("RabbitAssistant/Assistant" + ((int)m_assistType).ToString()), m_rabbitPlace);
         }
     }
 

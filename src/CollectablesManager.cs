@@ -139,7 +139,13 @@ public class CollectablesManager : MonoBehaviour
 
     public void AddCollectedResourceListner(CollectedResourceListner listner)
     {
-        m_listners.Add(listner);
+        if (!m_listners.Contains(listner))
+            m_listners.Add(listner);
+    }
+
+    public void RemoveCollectedResourceListner(CollectedResourceListner listner)
+    {
+        m_listners.Remove(listner);
     }
 
     // Update is called once per frame

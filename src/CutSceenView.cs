@@ -76,10 +76,10 @@ public class CutSceenView : UIWindow {
                 --m_currentScreen;
             }
         }
-        else
+        else if (m_endCoroutine == null)
         {
-            // A press past the last screen starts the fade. Further taps also land here and can
-            // start more fades.
+            // A press past the last screen starts the fade, once: later taps and timer ticks land
+            // here too and leave the running fade alone.
             m_endCoroutine = StartCoroutine(EndAlphaAnimation());
         }
     }

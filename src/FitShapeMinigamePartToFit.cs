@@ -20,6 +20,8 @@ public class FitShapeMinigamePartToFit : MonoBehaviour
 
 	public float m_timeMultiplier = 1;
 
+    private Coroutine m_showNewPartCoroutine;
+
     private void Awake()
     {
         // The resting position is captured once so every new part resets to the same place.
@@ -35,13 +37,18 @@ public class FitShapeMinigamePartToFit : MonoBehaviour
     {
         m_partToFitImage.sprite = sprite;
 
+        // A slide still running for the previous part stops, so it moves this one no further.
+        if (m_showNewPartCoroutine != null)
+        {
+            StopCoroutine(m_showNewPartCoroutine);
+        }
         transform.localPosition = m_startingLocalPosition;
 
         if (!noAnimation)
         {
             gameObject.transform.Translate(0, m_animatioOfssetY, 0);
 
-            StartCoroutine(ShowNewPartAnimation());
+            m_showNewPartCoroutine = StartCoroutine(ShowNewPartAnimation());
         }
     }
 

@@ -443,6 +443,12 @@ public class OrderManager : MonoBehaviour
 
     public void AddOrderListner(OrderListner listner)
     {
-        m_orderListners.Add(listner);
+        if (!m_orderListners.Contains(listner))
+            m_orderListners.Add(listner);
+    }
+
+    public void RemoveOrderListner(OrderListner listner)
+    {
+        m_orderListners.Remove(listner);
     }
 }

@@ -24,9 +24,9 @@ public class RabbitAssistant : MonoBehaviour
 
     /// <summary>
     /// The assistant index is appended to this path, so the default loads the resource
-    /// "RabbitAssistant\Assistant5".
+    /// "RabbitAssistant/Assistant5".
     /// </summary>
-    public const string c_RabbitAssistantPrefabPath = "RabbitAssistant\\Assistant";
+    public const string c_RabbitAssistantPrefabPath = "RabbitAssistant/Assistant";
     public const string c_RabbitAssistantSavePrefix = "AssistantSavePrefix";
 
     private GameObject m_rabbitAssistant;

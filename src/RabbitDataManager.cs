@@ -95,8 +95,8 @@ public class RabbitDataManager : MonoBehaviour
 
         for (int i = 0; i < m_rabbitData.Length; ++i)
         {
-            // This reads every slot without a null check, so one missing rabbit type throws here.
-            if (m_rabbitData[i].m_rabbitTier == tier && level >= m_rabbitData[i].m_minCompanyLevelRequired)
+            // A rabbit type with no asset leaves its slot null and is no candidate.
+            if (m_rabbitData[i] != null && m_rabbitData[i].m_rabbitTier == tier && level >= m_rabbitData[i].m_minCompanyLevelRequired)
             {
                 if (excludedTypes == null || !excludedTypes.Contains(m_rabbitData[i].m_rabbitType))
                 {

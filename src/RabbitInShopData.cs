@@ -23,6 +23,11 @@ public class RabbitInShopData
     public RabbitTypes GenerateNewRabbitInShop(RabbitDataManager.RabbitTiers rTier, bool m_isFirstPlaceInShop = false, List<RabbitTypes> excludedTypes = null)
     {
         var rabData = RabbitDataManager.Singleton.GetRandomRabbitOfTierData(rTier, excludedTypes);
+        // When the exclusions leave no candidate, the place may repeat a rabbit shown at another.
+        if (rabData == null && excludedTypes != null)
+        {
+            rabData = RabbitDataManager.Singleton.GetRandomRabbitOfTierData(rTier);
+        }
         m_rabbitSkills = new RabbitSkillsController(m_savePrefix, m_rabbitName);
         m_rabbitSkills.RandomizeSkillsForRabbit(rabData.m_rabbitType);
         if (rabData.m_rabbitSex == RabbitDataManager.RabbitSex.Female)

@@ -113,7 +113,7 @@ public class TowerFloor : MonoBehaviour, CollectablesManager.CollectedResourceLi
 
 	public virtual void OnUpgradeBeforeDestroy ()
 	{
-		
+		CollectablesManager.Singleton.RemoveCollectedResourceListner (this);
 	}
 
 	/// <summary>

@@ -74,8 +74,8 @@ public class Workplace : MonoBehaviour, CollectablesManager.CollectedResourceLis
 		EnableWorkplaceButton ();
 		m_savePrefix = newSavePrefix;
 
-		// Registers as a listener on every initialise, so repeated calls on one instance register
-		// it again.
+		// Registers as a listener once, however often it is initialised; OnUpgradeBeforeDestroy
+		// takes it off again.
 		CollectablesManager.Singleton.AddCollectedResourceListner ( this );
 		OrderManager.Singleton.AddOrderListner ( this );
 	}
@@ -210,6 +210,8 @@ public class Workplace : MonoBehaviour, CollectablesManager.CollectedResourceLis
 	/// before upgrade send rabbit home
 	/// </summary>
 	public void OnUpgradeBeforeDestroy () {
+		CollectablesManager.Singleton.RemoveCollectedResourceListner ( this );
+		OrderManager.Singleton.RemoveOrderListner ( this );
 		if ( m_rabbitController != null ) {
 			m_rabbitController.WorkplaceUpdatedResendRabbit ();
 		}

@@ -78,11 +78,11 @@ public class RabbitTests : IDisposable
     }
 
     // Taps the part whose empty shape is the one shown on top.
-    void FitNextShape()
+    void FitNextShape(string wait = "wait 1.2")
     {
         string window = Run("show UI/FitShapesMinigame");
         string target = Match(window, "Target image=(\\w+)");
-        Run("tap " + Match(window, "(FitShapePart\\(Clone\\)(\\[\\d\\])?) image=" + target + "_empty \\[button\\]"), "wait 1.2");
+        Run("tap " + Match(window, "(FitShapePart\\(Clone\\)(\\[\\d\\])?) image=" + target + "_empty \\[button\\]"), wait);
     }
 
     // Presses the button of the fruit at the front of the belt.
@@ -220,8 +220,13 @@ public class RabbitTests : IDisposable
 
         // Level 2 comes with one part in place.
         FitNextShape();
+        float rest = World.Find<FitShapeMinigamePartToFit>().transform.localPosition.y;
         FitNextShape();
         Assert.Contains("Points \"2\"", Run("show UI/FitShapesMinigame/Hud"));
+        // Two quick fits on level 3: the next part shown still comes to rest in its place.
+        FitNextShape("wait 0.1");
+        FitNextShape();
+        Assert.Equal(rest, World.Find<FitShapeMinigamePartToFit>().transform.localPosition.y);
         Run("wait 25");
         Assert.Contains("Points \"2\"", Run("show UI/FitShapesMinigame/Reward"));
         Run("tap UI/FitShapesMinigame/Reward", "wait 0.5");

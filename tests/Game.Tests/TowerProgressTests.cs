@@ -162,7 +162,10 @@ public class TowerProgressTests
             Assert.Contains("Tap to continue", t.Run("wait 5", "show UI/CutScene"));
             Assert.Contains("image=intro3", t.Run("tap UI/CutScene/Background", "show UI/CutScene"));
 
-            string choice = t.Run("tap UI/CutScene/Background", "wait 1.5", "key Escape", "show UI/ChooseRabbit");
+            // A tap during the fade starts no second one: the background fades on as the first.
+            t.Run("tap UI/CutScene/Background", "wait 0.5", "tap UI/CutScene/Background", "wait 0.2");
+            Assert.InRange(GameObject.Find("UI/CutScene/Background").GetComponent<UnityEngine.UI.Image>().color.a, 0f, 0.5f);
+            string choice = t.Run("wait 1.5", "key Escape", "show UI/ChooseRabbit");
             Assert.Contains("Assistant3(Clone)", choice);
             Assert.DoesNotContain("Resources", t.Run("show HUD"));
 
