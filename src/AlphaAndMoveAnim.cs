@@ -16,9 +16,17 @@ public class AlphaAndMoveAnim : MonoBehaviour
     private Color m_color;
     public float m_animationTimeMultiplayer = 1f;
 
+    private Coroutine m_animCoroutine;
+
     private void OnEnable()
     {        
-        StartCoroutine(AlphaAndScaleAnimation());
+        // Disabling leaves a cycle running to its end; enabled again, that cycle stops so only
+        // one drives the animation.
+        if (m_animCoroutine != null)
+        {
+            StopCoroutine(m_animCoroutine);
+        }
+        m_animCoroutine = StartCoroutine(AlphaAndScaleAnimation());
     }
 
     private IEnumerator AlphaAndScaleAnimation()

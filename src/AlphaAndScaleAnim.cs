@@ -15,9 +15,17 @@ public class AlphaAndScaleAnim : MonoBehaviour
     private Color m_color;
     public float m_buildAnimationUpscaleDownscaleTimeMultiplayer = 1f;
 
+    private Coroutine m_animCoroutine;
+
     private void OnEnable()
     {        
-        StartCoroutine(AlphaAndScaleAnimation());
+        // Disabling leaves a cycle running to its end; enabled again, that cycle stops so only
+        // one drives the animation.
+        if (m_animCoroutine != null)
+        {
+            StopCoroutine(m_animCoroutine);
+        }
+        m_animCoroutine = StartCoroutine(AlphaAndScaleAnimation());
     }
 
     private IEnumerator AlphaAndScaleAnimation()

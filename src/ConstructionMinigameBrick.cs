@@ -39,10 +39,10 @@ public class ConstructionMinigameBrick : MonoBehaviour
             else
             {
                 //----Play sound
-                if (Time.timeSinceLevelLoad - m_lastBrickPlaySound > 0.2f)
+                if (Time.time - m_lastBrickPlaySound > 0.2f)
                 {
                     GameSoundManager.Singleton.PlaySound2DOnce(m_fallSound);
-                    m_lastBrickPlaySound = Time.timeSinceLevelLoad;
+                    m_lastBrickPlaySound = Time.time;
                 }
                 m_brickmoving = false;
             }

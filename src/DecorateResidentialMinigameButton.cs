@@ -27,12 +27,11 @@ public class DecorateResidentialMinigameButton : MonoBehaviour
     {
         m_buttonID = buttonID;
 
-        m_interiorElements = interiorElement;
+        m_interiorElements = new List<Transform>();
 
         m_floor = floor;
 
-        // m_interiorElements is the same list as the argument, so this appends the list to itself,
-        // doubling each entry; reveal still just activates each twice.
+        // A list of its own, so the caller's list is neither doubled nor changed.
         m_interiorElements.AddRange(interiorElement);
 
         foreach (Transform el in m_interiorElements)

@@ -47,7 +47,7 @@ public class DecorateResidentialMinigameButtonPusherHint : MonoBehaviour
         m_hintAnimatedTransfrom.gameObject.SetActive(true);
         transform.position = m_floor.GetRandomButtonPosition();
         // Zero position means no target, so the animation is hidden for this cycle.
-        if (transform.localPosition == Vector3.zero)
+        if (transform.position == Vector3.zero)
         {
             m_hintAnimatedTransfrom.gameObject.SetActive(false);
         }

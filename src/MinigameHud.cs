@@ -30,12 +30,13 @@ public class MinigameHud : MonoBehaviour
         m_bonusachieved = false;
         m_warningStarted = false;
 
-        // Visual
-        SetPointsVisual(0);
-        SetTimeVisual(maxTime);
         m_baseColor = m_timerText.color;
 
         m_scaleAnim.enabled = false;
+
+        // Visual
+        SetPointsVisual(0);
+        SetTimeVisual(maxTime);
     }
 
     // Texts

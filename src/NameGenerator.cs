@@ -42,6 +42,9 @@ public class NameGenerator : MonoBehaviour
 
     private void ParseCountries()
     {
+        // Parsed again by Singleton after Awake: the lists start empty, so no name doubles.
+        m_FemaleNameList.Clear();
+        m_MaleNameList.Clear();
         int prt = 0;
         string line = string.Empty;
         while (ReadNextline(m_FemaleNameTxt, ref prt, ref line))

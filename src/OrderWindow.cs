@@ -287,11 +287,12 @@ public class OrderWindow : UIWindow, ResourceManager.ResourceManagerListener
 
     private void ClearOrderedResourceItems()
     {
-        // The list is not cleared, so destroyed entries remain in it.
+        // The list is emptied after, so destroyed entries do not remain in it.
         foreach (GameObject go in m_detailsItems)
         {
             Destroy(go);
         }
+        m_detailsItems.Clear();
     }
 
     public void OpenClaimOrderWindow(bool fromGems = false)

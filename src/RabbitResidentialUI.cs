@@ -197,10 +197,10 @@ public class RabbitResidentialUI : MonoBehaviour
 
         TimeSpan timeSpan = endOfTiredCooldown - TimeManagerTD.Singleton.GetCurrDateTime();
 
-        // The Hours component excludes whole days, so a rest of 24 h or more shows the wrong time.
-        if (timeSpan.Hours > 0)
+        // Whole hours include whole days, so a rest of 24 h or more shows, e.g., 26:00:00.
+        if ((int)timeSpan.TotalHours > 0)
         {
-            m_cooldownText.text = timeSpan.Hours.ToString().PadLeft(2, '0') + ":" + timeSpan.Minutes.ToString().PadLeft(2, '0') + ":" + timeSpan.Seconds.ToString().PadLeft(2, '0');
+            m_cooldownText.text = ((int)timeSpan.TotalHours).ToString().PadLeft(2, '0') + ":" + timeSpan.Minutes.ToString().PadLeft(2, '0') + ":" + timeSpan.Seconds.ToString().PadLeft(2, '0');
         }
         else
         {

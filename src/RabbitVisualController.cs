@@ -10,7 +10,7 @@ public class RabbitVisualController : MonoBehaviour
 	public void StartingAnimation()
 	{
 		Vector3 startSize= gameObject.transform.localScale;
-		gameObject.transform.localScale = new Vector3(5,5,5); //the biggest value on which local size will be multiplied
+		gameObject.transform.localScale = startSize * 5; //the biggest value on which local size will be multiplied
 		Color tmp =  gameObject.GetComponentInChildren<SpriteRenderer> ().color;
 		tmp.a = 0.0f; 
 		gameObject.GetComponentInChildren<SpriteRenderer> ().color = tmp;

@@ -196,13 +196,13 @@ public override void ChooseRabbitForWorkMode (Workplace workplace)
 {
 	if (m_rabbitType != RabbitTypes.None)
 	{
-            // ChooseRabbitForWorkMode can run twice here, once per comparison, when the first
-            // result is not ReadyToWork.
-            if (m_rabbitController.ChooseRabbitForWorkMode(workplace) == RabbitController.RabbitState.ReadyToWork)
+            // ChooseRabbitForWorkMode runs once; both comparisons read its result.
+            RabbitController.RabbitState rabbitState = m_rabbitController.ChooseRabbitForWorkMode(workplace);
+            if (rabbitState == RabbitController.RabbitState.ReadyToWork)
             {
                 TowerManager.Singleton.SetFloorToCenterCameraOn(transform, true);
             }
-            else if (m_rabbitController.ChooseRabbitForWorkMode(workplace) == RabbitController.RabbitState.Tired)
+            else if (rabbitState == RabbitController.RabbitState.Tired)
             {
                 TowerManager.Singleton.SetFloorToCenterCameraOn(transform, false);
             }
