@@ -170,8 +170,8 @@ public class CuteHorizontalList : IClickableObject
 	{
 		var currpos = m_scrollRect.horizontalNormalizedPosition;
 
-		// find nearest element to this position
-		var bestBtn = m_buttons[0];
+		// find nearest element to this position; none in an empty list
+		var bestBtn = m_buttons.Count > 0 ? m_buttons[0] : null;
 		for(var idx = 1; idx < m_buttons.Count; ++idx)
 		{
 			var btnn = Mathf.Abs(m_buttons[idx].NormListPos - currpos);
@@ -232,8 +232,8 @@ public class CuteHorizontalList : IClickableObject
 			var tsfrm = (RectTransform)m_buttons[idx].transform;
 			tsfrm.anchoredPosition = new Vector3(x, 0, 0);
 			// The first button gets 0 and the last gets 1, the same range as
-			// horizontalNormalizedPosition. A single button divides by zero here.
-			m_buttons[idx].NormListPos = (x - wholePosStart)/wholePosDelta;
+			// horizontalNormalizedPosition. A single button gets 0.
+			m_buttons[idx].NormListPos = wholePosDelta > 0 ? (x - wholePosStart)/wholePosDelta : 0.0f;
 			m_buttons[idx].SetListParams(normItemWidth, normVisRange);
 
 			x += m_buttonWidth + m_buttonDist;
@@ -307,7 +307,8 @@ public class CuteHorizontalList : IClickableObject
 
 		var nearestBtn = GetButtonToSnapTo();
 		// Moved last so the nearest, largest button draws over its overlapping neighbours.
-		nearestBtn.transform.SetAsLastSibling();
+		if(nearestBtn != null)
+			nearestBtn.transform.SetAsLastSibling();
 	}
 
 	#endregion
@@ -351,9 +352,9 @@ public class CuteHorizontalList : IClickableObject
 		var totalTime = Mathf.Abs(scrollDist)/buttonSectorDelta * timePerButton;
 		var scrollSpeed = scrollDist/totalTime;
 
-		// The returned Coroutine is not stored, so a touch or a later call cannot stop this
-		// scroll, and UpdateListSnap is not held off while it runs.
-		StartCoroutine(ScrollToElementCoroutine(scrollDest, scrollSpeed));
+		// Stored so a touch or a later call can stop this scroll, and UpdateListSnap is held off
+		// while it runs.
+		m_scrollingCoroutine = StartCoroutine(ScrollToElementCoroutine(scrollDest, scrollSpeed));
 	}
 
 	private IEnumerator ScrollToElementCoroutine(float scrollDest, float scrollSpeed)

@@ -185,6 +185,9 @@ public class CompanionTests
                 Assert.Contains("Not enough crystals.", world.Run("tap Windows/Companions/Window/Details/Buy", "show Windows/Confirmation"));
                 world.Run("tap Windows/Confirmation/OKOnly", "tap Windows/Companions/Window/List/Scroll/Content/Freez", "wait 1");
                 Assert.Contains("WantIt [off]", world.Run("tap Windows/Companions/Window/Details/Owned/WantIt", "show Windows/Companions/Window/Details"));
+                // A card tapped while the list still scrolls to another is where it stops.
+                world.Run("tap Windows/Companions/Window/List/Scroll/Content/Unfreez", "tap Windows/Companions/Window/List/Scroll/Content/IncMul", "wait 1");
+                Assert.Contains("Raises the combo multiplier", world.Run("show Windows/Companions/Window/Details"));
                 world.NoErrors();
 
                 world.Restart("MenuScene");
