@@ -24,8 +24,8 @@ public class ConditionDescWindow : MonoBehaviour, PopupWindow.Listner
 
     private bool m_tapIsDown = false;
     /// <summary>
-    /// Seconds of real time before the game-start popup closes itself; it is never reset, so the
-    /// countdown runs only once per instance.
+    /// Seconds of real time before the game-start popup closes itself; set again by each
+    /// ShowForGameStart.
     /// </summary>
     private float m_timeTillHide = 2.2f;
     private bool m_hideWithTime = false;
@@ -57,6 +57,7 @@ public class ConditionDescWindow : MonoBehaviour, PopupWindow.Listner
         // Opened at game start without a close button, so it closes on tap release or when
         // m_timeTillHide runs out.
         m_hideWithTime = true;
+        m_timeTillHide = 2.2f;
 
         m_closeBtn.gameObject.SetActive(false);
 

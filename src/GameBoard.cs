@@ -340,7 +340,7 @@ public class GameBoard : UnityEngine.MonoBehaviour {
         int numTunnels = 0;
         // Skip a run of tunnel cells straight below. The numTunnels < y check keeps the landing
         // row y-(1+numTunnels) at or above 0 before the diagonal checks use it.
-        while (m_orderedBalls[x, y - (1 + numTunnels)] != null && m_orderedBalls[x, y - (1 + numTunnels)].m_tpe == GameBall.Tpe.Tunnel) {
+        while (numTunnels < y && m_orderedBalls[x, y - (1 + numTunnels)] != null && m_orderedBalls[x, y - (1 + numTunnels)].m_tpe == GameBall.Tpe.Tunnel) {
             numTunnels++;
         }
         if (numTunnels > 0 && numTunnels < y) {

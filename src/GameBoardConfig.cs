@@ -27,9 +27,9 @@ public class GameBoardConfig {
                 GameBall.Tpe tpe = GameBall.Tpe.Count;
                 char extraDataChar = ' ';
                 char extraDataChar2 = ' ';
-                // Cells after the last comma on a line stay Count, which means random. Each cell
-                // entry must have at least 2 characters, or indexing [1] throws.
-                if (x < splittedLine.Length) {
+                // Cells after the last comma on a line, and empty or one-character cells, stay
+                // Count, which means random.
+                if (x < splittedLine.Length && splittedLine[x].Length > 1) {
                     tpe = GetBallTypeFromFile(splittedLine[x][0], out isFrozen);
                     extraDataChar = splittedLine[x][1];
                     if (splittedLine[x].Length > 2) {

@@ -230,11 +230,12 @@ public class GameModeBase
     }
 
     /// <summary>
-    /// Points include the bonus; the total is the HUD's: points times combo, never below zero.
+    /// Points include the bonus; the total is the HUD's: points times combo (0 counts as 1), never
+    /// below zero.
     /// </summary>
     protected void AddToTotalScore(int points, int bonusPoints, int combo)
     {
-        m_totalScore += points * combo;
+        m_totalScore += points * UnityEngine.Mathf.Max(1, combo);
         if (m_totalScore < 0)
             m_totalScore = 0;
     }

@@ -37,6 +37,11 @@ public class GameModeColorsChangeEachTap : GameModeBase
         m_listeners.Add(listener);
     }
 
+    public void RemoveListener(IGameModeColorsChangeListener listener)
+    {
+        m_listeners.Remove(listener);
+    }
+
     /// <summary>
     /// About half of the colours in play, drawn from the level's seeded random.
     /// </summary>

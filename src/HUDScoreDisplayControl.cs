@@ -236,8 +236,9 @@ public class HUDScoreDisplayControl : MonoBehaviour
         {
             m_combinedScoreAnimPlayer.PlayAnimation(c_ScoreHiddenAnim, null);
                         
-            // Sends score times combo, matching the value the combine count reached.
-            HUDTotalScoreCounter.Singleton.CreateCarrier(transform.position, m_cachedMessages[0].score * m_cachedMessages[0].combo);
+            // Sends score times combo, matching the value the combine count reached; combo 0 counts
+            // as 1, as it plays no combine.
+            HUDTotalScoreCounter.Singleton.CreateCarrier(transform.position, m_cachedMessages[0].score * Mathf.Max(1, m_cachedMessages[0].combo));
             OnAnimSequenceFinished();
         }
     }

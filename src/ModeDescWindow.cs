@@ -27,8 +27,7 @@ public class ModeDescWindow : MonoBehaviour
     public PopupWindow m_window;
     private bool m_hideWithTime = false;
     /// <summary>
-    /// Not reset in Show or ShowForGameStart, so a second timed show uses whatever time is left
-    /// from the first.
+    /// Set again by each ShowForGameStart.
     /// </summary>
     private float m_timeTillHide = 1.2f;
 
@@ -88,6 +87,7 @@ public class ModeDescWindow : MonoBehaviour
     {
         m_tapIsDown = false;
         m_hideWithTime = true;
+        m_timeTillHide = 1.2f;
         m_closeBtn.gameObject.SetActive(false);
         ChangeModeInternal(modeVisPrefab);
         StartCoroutine(ShowInternalDelayed());

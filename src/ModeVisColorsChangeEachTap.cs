@@ -29,11 +29,17 @@ public class ModeVisColorsChangeEachTap : ModeVisBase, GameModeBase.IListener, G
 
     }
 
+    public override void OnDestroy()
+    {
+        if (mode != null)
+            mode.RemoveListener(this);
+    }
+
     public override void InitializeForFreePlayLvl(CampaignLvl lvl)
     {
-        // Both lists are null here, so InitializeInternal throws when reading their Count.
-        List<GameBall.Tpe> colorsThatGivePoints = null;
-        List<GameBall.Tpe> nextColorsThatGivePoints = null;
+        // The colours are drawn when the level starts, so both rows stay empty here.
+        List<GameBall.Tpe> colorsThatGivePoints = new List<GameBall.Tpe>();
+        List<GameBall.Tpe> nextColorsThatGivePoints = new List<GameBall.Tpe>();
         InitializeInternal(colorsThatGivePoints, nextColorsThatGivePoints);
     }
    

@@ -66,9 +66,8 @@ public class ModeVisOnlyBestMovesGivePoints : ModeVisBase
 
     public override void SwitchVisToDescWindowMode()
     {
-        // Scale is derived from the current local position plus 1.1, so it depends on where the
-        // object sits.
-        transform.localScale = transform.localPosition + new Vector3(1.1f, 1.1f,0f);
+        // Enlarges the flat picture by 1.1; z scale stays 1.
+        transform.localScale = new Vector3(1.1f, 1.1f, 1f);
         transform.localPosition = transform.localPosition + new Vector3(0, -10f, 0);
     }
 }

@@ -38,7 +38,10 @@ public class MultiplierCarrier : Point2PointMover
     protected override void Update()
     {
         if (m_effectFinished)
-            transform.position = m_ball.transform.position;
+        {
+            if (m_ball != null)
+                transform.position = m_ball.transform.position;
+        }
         else
         {
             // The target is re-read every frame so a moving ball is still reached.
@@ -55,6 +58,9 @@ public class MultiplierCarrier : Point2PointMover
         m_ball.ComboMul += m_carriedCombo;
         m_carrySystem.enableEmission = false;
         m_impactSystem.gameObject.SetActive(true);
+        // Kept updating, so the carrier and its impact follow the ball until destroyed.
+        m_effectFinished = true;
+        enabled = true;
 
         SharedSoundsManager.Singleton.PlaySound(SharedSoundsManager.ESounds.BallMultiplayerCarryStarted, 5, true);
         StartCoroutine(DestroyDelayed());

@@ -45,8 +45,7 @@ public class Point2PointMover : MonoBehaviour
 
     public void MoveToPoint(Vector3 endPoint, float moveTime, Listner listner = null)
     {
-        // m_currTime is not reset here, so a second call on the same mover resumes from the
-        // earlier elapsed time.
+        m_currTime = 0;
         m_startPoint = transform.position;
         m_endPoint = endPoint;
         m_effectTime = moveTime;

@@ -63,6 +63,8 @@ public class ScoreAnimator : MonoBehaviour
     public void SetScoreNoAnim(int score)
     {
         m_scoreText.text = score.ToString();
+        // Stops a running animation, which would write its old value over this one.
+        this.enabled = false;
     }
 
     public void AnimateFromTo(int startScore, int endScore, GameBall.Tpe forBall = GameBall.Tpe.Count)

@@ -115,7 +115,10 @@ public class BoardTests
                 TapCell(world, 0, 0);   // five reds: 50 and a bonus of 20
 
                 if (mode is GameModeOnlyBestMovesGivePoints)
+                {
                     Assert.Equal(new[] { 70, 30 }, ((GameModeOnlyBestMovesGivePoints)mode).BestMovesScores);
+                    Assert.Equal(1f, ModeDescWindow.Singleton.m_descVisPlace.GetChild(0).localScale.z);
+                }
                 Assert.Equal(mode is GameModeOnlyBestMovesGivePoints ? 100 : expected, mode.TotalScore);
                 if (mode is GameModeHighCombosGivePoints)
                 {
@@ -172,6 +175,28 @@ public class BoardTests
             CampaignLvl lvl = CampaignManager.Singleton.GetLevel(1);
             Assert.True(lvl.WasEverPlayed);
             Assert.False(lvl.IsWon);
+            world.NoErrors();
+        }
+    }
+
+    [Fact]
+    public void AUniversalBallCollectedInAGroupFreesAFrozenNeighbourOfTheGroupsColour()
+    {
+        using (World world = new World(Program.c_firstScene))
+        {
+            StartLevel(world, InformationExchanger.ContestTypes.FreePlay, 0);
+            // A green and a universal ball among blues, a frozen green touching only the universal one.
+            GameBall.Tpe[,] cells = { { GameBall.Tpe.Universal, GameBall.Tpe.Green }, { GameBall.Tpe.Green, GameBall.Tpe.Blue }, { GameBall.Tpe.Blue, GameBall.Tpe.Blue } };
+            for (int x = 0; x < 3; x++)
+                for (int z = 0; z < 2; z++)
+                {
+                    GameBoard.Singleton.OrderedBalls[x, z].DestroySelf();
+                    GameBoard.Singleton.CreateBall(x, z, cells[x, z], 0);
+                }
+            GameBall frozen = GameBoard.Singleton.OrderedBalls[0, 1];
+            frozen.Freez();
+            TapCell(world, 1, 0);
+            Assert.False(frozen.IsFrozen());
             world.NoErrors();
         }
     }

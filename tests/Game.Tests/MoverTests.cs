@@ -24,6 +24,11 @@ public class MoverTests : Point2PointMover.Listner
             world.Run("wait 0.3");
             Assert.Same(mover, m_ended);
             Assert.Equal(new Vector3(3, 0, 0), mover.transform.position);
+
+            // A second move takes its own time again.
+            mover.MoveToPoint(Vector3.zero, 0.5f, this);
+            world.Run("wait 0.1");
+            Assert.True(mover.transform.position.x > 2);
             world.NoErrors();
         }
     }
