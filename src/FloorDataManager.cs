@@ -38,8 +38,8 @@ public class FloorDataManager : MonoBehaviour {
             }
         }
 
-        m_residentialTowerData = Resources.Load<TowerData>(@"TowerData\ResidentialTowerData");
-        m_commercialTowerData = Resources.Load<TowerData>(@"TowerData\CommercialTowerData");
+        m_residentialTowerData = Resources.Load<TowerData>("TowerData/ResidentialTowerData");
+        m_commercialTowerData = Resources.Load<TowerData>("TowerData/CommercialTowerData");
     }
 
     public TowerData GetTowerData(TowerManager.BuildingType tpe) {
@@ -47,10 +47,13 @@ public class FloorDataManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// The getters index the array directly, so FloorTypes.None or any value outside 0..16 throws
-    /// unless the method checks for None first.
+    /// The getters index the array directly, so any value outside 0..16 throws; FloorTypes.None
+    /// gives null, false or -1.
     /// </summary>
     public string GetFloorShopPrefabString(FloorTypes floorType) {
+        if (floorType == FloorTypes.None)
+            return null;
+
         int floorID         = (int)floorType;
 
         if (m_floorData[floorID] != null) {
@@ -61,6 +64,9 @@ public class FloorDataManager : MonoBehaviour {
     }
 
     public string GetFloorPrefabString(FloorTypes floorType) {
+        if (floorType == FloorTypes.None)
+            return null;
+
         int floorID         = (int)floorType;
 
         if (m_floorData[floorID] != null) {
@@ -71,6 +77,9 @@ public class FloorDataManager : MonoBehaviour {
     }
 
     public string GetFloorPrefabString(FloorTypes floorType, int floorLvl) {
+        if (floorType == FloorTypes.None)
+            return null;
+
         int floorID = (int)floorType;
 
         // Returns null when the level is out of range or the type has no leveled data, rather than
@@ -98,6 +107,9 @@ public class FloorDataManager : MonoBehaviour {
     }
 
     public bool IsFloorBuildableInBuilding(FloorTypes floorType, TowerManager.BuildingType buildingType) {
+        if (floorType == FloorTypes.None)
+            return false;
+
         int floorID = (int)floorType;
 
         if (m_floorData[floorID] == null) {
@@ -114,9 +126,8 @@ public class FloorDataManager : MonoBehaviour {
 
         int floorID = (int)floorType;
 
-        // Unlike the other getters, this does not null-check m_floorLeveledData. A -1 result means
-        // no cost is available.
-        if (m_floorData[floorID] != null && floorLVL >= 0 && floorLVL < m_floorData[floorID].m_floorLeveledData.Length) {
+        // A -1 result means no cost is available, as for a type without leveled data.
+        if (m_floorData[floorID] != null && m_floorData[floorID].m_floorLeveledData != null && floorLVL >= 0 && floorLVL < m_floorData[floorID].m_floorLeveledData.Length) {
             return m_floorData[floorID].m_floorLeveledData[floorLVL].m_upgradeCost;
         }
 

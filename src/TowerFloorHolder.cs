@@ -68,6 +68,10 @@ public class TowerFloorHolder : MonoBehaviour {
 
 		// building floors
 		if ( m_buildingFloor && ! m_freezeTimersAndActions ) {
+			// A build started before the sync gets its end date now, from its full build time.
+			if ( m_endBuildTime == default ( DateTime ) ) {
+				SetDelayedBuildEndDate ( FloorDataManager.Singleton.GetTowerData ( m_holderBuilding ).GetFloorInfo ( m_floorID ).buildTime );
+			}
 			// The timer stays frozen while the details window is open, because that window sets
 			// m_freezeTimersAndActions.
 			m_towerFloor.SetBuildTimer ( m_endBuildTime );
@@ -265,7 +269,7 @@ public class TowerFloorHolder : MonoBehaviour {
 	}
 
 	void SetDelayedBuildEndDate ( float delay ) {
-		// cannot build floors until online 
+		// cannot build floors until online; Update sets the end date once synced
 		if ( ! TimeManagerTD.Singleton.IsTimeSyncedWithServer ) {
 			return;
 		}
@@ -283,8 +287,12 @@ public class TowerFloorHolder : MonoBehaviour {
 		// get end time
 		m_endBuildTime = PeriodicFeatureTimerCharges.LoadDateTime ( m_floorSavePrefix + "_buildEndDate" );
 		m_floorTypeAfterBuild = ( FloorTypes ) GameSaveManager.Singleton.GetInt ( m_floorSavePrefix + "floorTypeAfterBuild", -1 );
-		// Reloads as InConstruction even for a residential building.
-		BuildFloor ( FloorTypes.InConstruction );
+		// Reloads as the construction floor of its building, as DelayedBuildFloor built it.
+		if ( m_holderBuilding == TowerManager.BuildingType.Residential ) {
+			BuildFloor ( FloorTypes.InConstructionResidential );
+		} else {
+			BuildFloor ( FloorTypes.InConstruction );
+		}
 		m_buildingFloor = true;
 	}
 	// button for paying to end delayed build
