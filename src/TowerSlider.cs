@@ -368,7 +368,10 @@ public class TowerSlider : FingerFollower {
             if (time > scrollTime) {
                 gameObject.transform.position = new Vector3(scrollDest, transform.position.y, gameObject.transform.position.z);
                 m_scrollBackToPlayAreaCoroutine = null;
-                m_Yvelocity = 0;
+                // A vertical glide released with this snap keeps its speed.
+                if (!m_underInertia) {
+                    m_Yvelocity = 0;
+                }
                 m_buildingChangeCoroutine = null;
                 if (!m_forceInputBlocket) {
                     m_inputBlocked = false;
@@ -439,7 +442,7 @@ public class TowerSlider : FingerFollower {
             }
             else if (transform.position.y <= m_startingPosition.y - m_verticalOffset) {
                 if (transform.position.y > m_startingPosition.y - m_verticalOffset * 2) {    // n * camera height
-                    m_Yvelocity *= m_offsetBlockCurve.Evaluate((transform.position.y - (m_startingPosition.y - m_verticalOffset)) / (m_verticalOffset));
+                    m_Yvelocity *= m_offsetBlockCurve.Evaluate(((m_startingPosition.y - m_verticalOffset) - transform.position.y) / (m_verticalOffset));
                 }else {
                     m_Yvelocity *= m_offsetBlockCurve.Evaluate(1);
                 }
