@@ -157,6 +157,7 @@ public class MagazinePopUp : MonoBehaviour
 
         //ensure setting to target amount
         m_displayAmount = m_targetAmount;
+        m_indicator.anchoredPosition = new Vector2(CalculateCurrentXPos(), m_indicator.anchoredPosition.y);
         UpdateMagazineFillText();
 
         yield return new WaitForSeconds(m_waitBeforeAndAfterMoveIndicator);

@@ -99,9 +99,14 @@ public class QuestVisualController : MonoBehaviour
 
         m_visualisationAcrive = false;
         // Unity cannot start a coroutine on an inactive GameObject, so the show animation is
-        // skipped in that case.
+        // skipped in that case. A show still running is replaced; the new one waits timer seconds.
+        if (ShowQuestCoroutine != null)
+        {
+            StopCoroutine(ShowQuestCoroutine);
+            ShowQuestCoroutine = null;
+        }
         if (gameObject.activeInHierarchy)
-            ShowQuestCoroutine = StartCoroutine(ShowQuestCoroutinee());
+            ShowQuestCoroutine = StartCoroutine(ShowQuestCoroutinee(timer));
     }
 
     private System.Collections.IEnumerator UpdateQuestCoroutine(Quest newquest)
@@ -180,10 +185,12 @@ public class QuestVisualController : MonoBehaviour
 
         if (m_questAnimator)
         {
-            // force starts a showing after 2 s even if one is already running. Without force, a
-            // running showing is left alone.
+            // force replaces a running showing with one after 2 s. Without force, a running
+            // showing is left alone.
             if (force)
             {
+                if (ShowQuestCoroutine != null)
+                    StopCoroutine(ShowQuestCoroutine);
                 m_visualisationAcrive = false;
                 ShowQuestCoroutine = StartCoroutine(ShowQuestCoroutinee(2f));
             }

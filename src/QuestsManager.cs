@@ -121,13 +121,10 @@ public class QuestsManager : MonoBehaviour
     void LoadProgressQuest()
     {
         m_progressiveQuests[m_currentActiveProgressQuestID].QuestLoad();
+        // Without a controller yet, RegisterQuestVisualController shows the loaded quest later.
         if (m_questVisContr != null)
         {
             m_questVisContr.SetQuest(m_progressiveQuests[m_currentActiveProgressQuestID], 1f);
-        }
-        else
-        {
-            StartNewQuest();
         }
     }
 

@@ -139,6 +139,7 @@ public class RocketManager : MonoBehaviour, XPLevelManager.XPChangeListener
         }
         else if (m_launchProgress == LaunchProgress.LaunchReady)
         {
+            m_rocketFrame.gameObject.SetActive(false);
             m_spaceAssistant.gameObject.transform.position = m_spaceAssistantInRocketPlace.position;
             m_rocketLaunchPanel.OnRocketLaunchReadyLoad();
         }

@@ -244,7 +244,7 @@ public class XPLevelManager : MonoBehaviour, ResourceManager.ResourceManagerList
         return FloorTypes.None;
     }
 
-    private void OnDestoy() {
+    private void OnDestroy() {
         ResourceManager.Singleton.DestroyListener(this);
     }
 }
