@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
@@ -275,6 +276,28 @@ public class TowerTests : IDisposable
     }
 
     [Fact]
+    public void AFastSwipeGlidesOnPastTheSnapAndADragBelowTheTowerIsDamped()
+    {
+        // 50 units up in five frames, let go inside the tower: the glide outlasts the 0.6 s snap.
+        Run("drag Main Camera 0 -69", "wait 0.7");
+        float y = Camera.main.transform.position.y;
+        Run("wait 1");
+        Assert.True(Camera.main.transform.position.y > y + 10);
+
+        // 100 units down a frame: past the offset of 120 below the start each step is damped, so
+        // the camera never gets twice the offset down.
+        int finger = Touchscreen.Press(new Vector2(540, 960));
+        for (int i = 1; i <= 10; i++)
+            Touchscreen.Move(finger, new Vector2(540, 960 + 137 * i));
+        Player.RunFrames(12);
+        Assert.InRange(Camera.main.transform.position.y, -239.9f, -200f);
+        Touchscreen.Release(finger);
+        Run("wait 1");
+        Assert.Equal(0f, Camera.main.transform.position.y);
+        m_world.NoErrors();
+    }
+
+    [Fact]
     public void T22SettingsToggleSoundAndMusicAndExitAsksFirst()
     {
         Run("tap HUD/Buttons/Settings", "tap UI/Settings/Panel/Sounds", "tap UI/Settings/Panel/Music");
@@ -375,6 +398,24 @@ public class TowerTests : IDisposable
         Assert.Contains("SpeedUp", Run("show ResidentialBuilding"));
         Run("wait 15");
         Assert.Contains("DecorateResidentialMinigameFloor(Clone)", Run("show ResidentialBuilding"));
+        m_world.NoErrors();
+    }
+
+    [Fact]
+    public void AFloorBoughtBeforeTheClockIsSyncedTakesItsBuildTimeFromTheSync()
+    {
+        DecorateSalesDept();
+        string address = TimeManagerTD.ServerAddress;
+        TimeManagerTD.ServerAddress = "http://127.0.0.1:" + World.FreePort() + "/";
+        Restart();
+        TowerFloorHolder holder = Holder(TowerManager.BuildingType.Commercial, 0);
+        Run("tap CommercialBuilding/TowerFloorHolder(Clone)/ShopButton", "wait 1", "tap FloorShopPlace(Clone)[4]/Buy");
+        TimeManagerTD.ServerAddress = address;
+        Run("wait 4");
+        Assert.True(TimeManagerTD.Singleton.IsTimeSyncedWithServer);
+        Assert.Equal(FloorTypes.InConstruction, holder.FloorTpe);
+        Run("wait 5.5");
+        Assert.Equal(FloorTypes.OfficeStorageFloor, holder.FloorTpe);
         m_world.NoErrors();
     }
 }
