@@ -113,7 +113,7 @@ public class TowerFloor : MonoBehaviour, CollectablesManager.CollectedResourceLi
 
 	public virtual void OnUpgradeBeforeDestroy ()
 	{
-		CollectablesManager.Singleton.RemoveCollectedResourceListner (this);
+		
 	}
 
 	/// <summary>
@@ -139,6 +139,9 @@ public class TowerFloor : MonoBehaviour, CollectablesManager.CollectedResourceLi
     protected virtual void OnDestroy()
     {
         FloorManager.Singleton.DeleteFloorFromManager(this, m_floorHolder.BuildingType);
+        // A destroyed floor leaves the collected-resource listeners; at scene unload the manager may be gone first.
+        if (CollectablesManager.Singleton != null)
+            CollectablesManager.Singleton.RemoveCollectedResourceListner(this);
     }
 
     public virtual bool GetIfRabbitOnFloor()
